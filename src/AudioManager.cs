@@ -4,7 +4,8 @@ using DG.Tweening;
 
 public enum AudioType {
 	BGM,
-	SFX
+	SFX,
+	ALL
 }
 
 public class AudioChannel {

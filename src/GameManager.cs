@@ -5,7 +5,6 @@ using TMPro;
 using UnityEngine.UI;
 
 using DG.Tweening;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 using UnityEngine.Analytics;
 

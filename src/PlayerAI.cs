@@ -31,7 +31,7 @@ public class PlayerAI : MonoBehaviour
 		}
 
 		// only interact if game is running
-		if (gameManager.gameStats.gameState != GameState.RUNNING) 
+		if (gameManager.gameStats.gameState != GameState.Playing) 
 		{
 			return;
 		}

@@ -11,7 +11,7 @@ public class StageManager_Test : MonoBehaviour
     public int stageId;
     public readonly StageParams[] stageParams =
     {
-        new StageParams(cycleWaitTime: 3f, moveSpeed: 0.65f)
+        new StageParams(spd: 3f, rate: 0.65f)
     };
 
     // Control

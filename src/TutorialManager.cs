@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Analytics;
 using DG.Tweening;
-using MojoMonsterMashers;
 
 /// <summary>
 /// Scene-wide tutorial controller reached through Instance; it owns the dimming cut-out mask and

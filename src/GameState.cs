@@ -1,0 +1,7 @@
+public enum GameState {
+	Playing,
+	Idle,
+	Ended,
+	Paused,
+	AnimationPause
+}

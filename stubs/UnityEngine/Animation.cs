@@ -1,0 +1,92 @@
+// Stand-in for Unity's Animator, StateMachineBehaviour and ParticleSystem (UnityEngine). No clips play: the Animator keeps its
+// parameters, and a state reached by a trigger is modelled as "the trigger's state": behaviours that the scene attaches to a
+// trigger (AddBehaviour) get OnStateEnter when it is set and OnStateExit when another trigger leads elsewhere.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public struct AnimatorStateInfo
+	{
+		internal string name;
+		public bool IsName(string name) => this.name == name;
+	}
+
+	public abstract class StateMachineBehaviour : Object
+	{
+		public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+		public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+	}
+
+	public class Animator : Behaviour
+	{
+		[Serializable]
+		class Binding { public string trigger; public StateMachineBehaviour behaviour; }
+
+		// The attached behaviours are templates; each Animator (and each Instantiate'd copy) makes its own instances on first use.
+		[SerializeField] List<Binding> bindings = new List<Binding>();
+		Dictionary<string, List<StateMachineBehaviour>> live;
+		readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+		string state;
+
+		[field: SerializeField] public float speed { get; set; } = 1f;
+
+		public void AddBehaviour(string trigger, StateMachineBehaviour b)
+		{
+			bindings.Add(new Binding { trigger = trigger, behaviour = b });
+			live = null;
+		}
+
+		public void SetBool(string name, bool value) => parameters[name] = value;
+		public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && v is bool b && b;
+		public void SetFloat(string name, float value) => parameters[name] = value;
+		public float GetFloat(string name) => parameters.TryGetValue(name, out object v) && v is float f ? f : 0f;
+		public void SetInteger(string name, int value) => parameters[name] = value;
+		public int GetInteger(string name) => parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
+		public void ResetTrigger(string name) => parameters[name] = false;
+
+		// A trigger with behaviours is consumed by its transition at once (the previous trigger's state is left first);
+		// other triggers stay set until reset.
+		public void SetTrigger(string name)
+		{
+			parameters[name] = true;
+			if (!enabled || !gameObject.activeInHierarchy) return;
+			if (live == null)
+			{
+				live = new Dictionary<string, List<StateMachineBehaviour>>();
+				foreach (Binding b in bindings)
+				{
+					if (!live.TryGetValue(b.trigger, out var list)) live[b.trigger] = list = new List<StateMachineBehaviour>();
+					list.Add(copy(b.behaviour));
+				}
+			}
+			if (!live.TryGetValue(name, out var entered)) return;
+			parameters[name] = false;
+			if (state != null && state != name)
+				foreach (var b in live[state]) b.OnStateExit(this, new AnimatorStateInfo { name = state }, 0);
+			state = name;
+			foreach (var b in entered) b.OnStateEnter(this, new AnimatorStateInfo { name = name }, 0);
+		}
+
+		// A fresh instance of the behaviour's type with the template's public fields.
+		static StateMachineBehaviour copy(StateMachineBehaviour t)
+		{
+			var c = (StateMachineBehaviour)Activator.CreateInstance(t.GetType());
+			foreach (FieldInfo f in t.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)) f.SetValue(c, f.GetValue(t));
+			c.name = t.name;
+			return c;
+		}
+	}
+
+	public class ParticleSystem : Component
+	{
+		bool playing;
+		public bool isPlaying => playing;
+
+		public void Play(bool withChildren = true) { foreach (var p in systems(withChildren)) p.playing = true; }
+		public void Stop(bool withChildren = true) { foreach (var p in systems(withChildren)) p.playing = false; }
+
+		IEnumerable<ParticleSystem> systems(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this };
+	}
+}

@@ -1,0 +1,58 @@
+// Stand-in for Unity's audio (UnityEngine): AudioSource keeps its play state on simulated unscaled time and prints what it
+// plays; AudioClip carries name and length (no samples are kept); AudioListener marks where sound is heard.
+using System;
+
+namespace UnityEngine
+{
+	public enum AudioRolloffMode { Logarithmic, Linear, Custom }
+
+	public class AudioClip : Object
+	{
+		public int samples { get; private set; }
+		public int channels { get; private set; }
+		public int frequency { get; private set; }
+		public float length => frequency > 0 ? (float)samples / frequency : 0f;
+
+		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+			=> new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+	}
+
+	public class AudioListener : Behaviour { }
+
+	public class AudioSource : Behaviour
+	{
+		[field: SerializeField] public AudioClip clip { get; set; }
+		[field: SerializeField] public float volume { get; set; } = 1f;
+		[field: SerializeField] public float pitch { get; set; } = 1f;
+		[field: SerializeField] public bool loop { get; set; }
+		[field: SerializeField] public bool playOnAwake { get; set; } = true;
+		[field: SerializeField] public AudioRolloffMode rolloffMode { get; set; }
+
+		bool playing, paused;
+		float startedAt;
+
+		// Audio runs on unscaled time, faster or slower with pitch.
+		public bool isPlaying => playing && !paused && clip != null && (loop || (Time.unscaledTime - startedAt) * Math.Abs(pitch) < clip.length);
+
+		public void Play()
+		{
+			if (!canPlay(clip)) return;
+			playing = true; paused = false; startedAt = Time.unscaledTime;
+			say(clip);
+		}
+
+		public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { if (canPlay(clip)) say(clip); }
+		public void Stop() { playing = false; paused = false; }
+		public void Pause() { if (isPlaying) paused = true; }
+
+		bool canPlay(AudioClip c)
+		{
+			if (c == null) return false;
+			if (enabled && gameObject.activeInHierarchy) return true;
+			Debug.LogWarning("Can not play a disabled audio source");
+			return false;
+		}
+
+		void say(AudioClip c) => Console.WriteLine($"audio: play {c.name} ({gameObject.name})");
+	}
+}
