@@ -64,8 +64,9 @@ public class MenuStateMainMenu : IMenuState
 			chestButton.resetState();
 			rewardedChestFxLinger.Play();
 
-			// The first chest is free, and a tutorial walks the player to it.
-			if (!pdm.securePlayerData.freeChestClaimed && TutorialManager.Instance == null) {
+			// The first chest is free, and a tutorial walks the player to it. It waits for part two,
+			// since ending a tutorial marks the next unfinished part done (TutorialManager.endTutorial).
+			if (!pdm.securePlayerData.freeChestClaimed && pdm.playerData.isPartTwoTutorialComplete && TutorialManager.Instance == null) {
 				GameManager.Instance.createTutorialManager("TutorialFlowPartThree");
 			}
 		} else {

@@ -60,7 +60,7 @@ namespace DrariVo
 		public Dictionary<string, CrossPromoTitle> titles = new Dictionary<string, CrossPromoTitle>();
 		readonly List<string> order = new List<string>();
 		string language = "en";
-		int interstitialCount;
+		readonly HashSet<string> shown = new HashSet<string>();
 
 		Palantir()
 		{
@@ -119,19 +119,21 @@ namespace DrariVo
 				.Where(uid => uid != AppUid).Select(uid => titles[uid]);
 		}
 
-		public bool isEligibleToShowInterstitial() { return others().Any(); }
-		public bool isAdReady() { return others().Any(t => t.bannerTexture2D != null); }
+		// The promo server's cap: each title is offered once a session, so later rounds fall back to the mediation's ads.
+		public bool isEligibleToShowInterstitial() { return others().Any(t => !shown.Contains(t.uid)); }
+		public bool isAdReady() { return others().Any(t => !shown.Contains(t.uid) && t.bannerTexture2D != null); }
 
-		// Shows the ready titles in turn, in the app wall's order.
+		// Shows the next ready title not yet shown, in the app wall's order.
 		public void showInterstitial()
 		{
-			var ready = others().Where(t => t.bannerTexture2D != null).ToList();
+			var ready = others().Where(t => !shown.Contains(t.uid) && t.bannerTexture2D != null).ToList();
 			var prefab = Resources.Load("PalantirInterstitial");
 			if (ready.Count == 0 || prefab == null) {
 				log(ready.Count == 0 ? "no interstitial ready" : "no PalantirInterstitial prefab");
 				return;
 			}
-			var title = ready[interstitialCount++ % ready.Count];
+			var title = ready[0];
+			shown.Add(title.uid);
 			log("interstitial " + title.uid);
 			var go = (GameObject)UnityEngine.Object.Instantiate(prefab);
 			go.SendMessage("loadBanner", title);
