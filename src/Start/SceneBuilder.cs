@@ -244,7 +244,8 @@ public static class SceneBuilder
 		closeRewardHandler.isDisableInstead = true;
 		closeReward.onClick.AddListener(closeRewardHandler.OnClick);
 		reward.SetActive(false);
-		results.SetActive(false);
+		// Results is left active so its buttons wake at load (AdListeners reaches ButtonPostGameViewAd.Instance
+		// from any screen); entering the title state hides it.
 
 		// Popups opened from the menu buttons.
 		PopupPanel options = popup<PopupPanel>("OptionsPanel", menu.transform, out Transform optionsContent);

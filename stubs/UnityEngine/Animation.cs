@@ -9,8 +9,6 @@ namespace UnityEngine
 {
 	public struct AnimatorStateInfo
 	{
-		internal string name;
-		public bool IsName(string name) => this.name == name;
 	}
 
 	public abstract class StateMachineBehaviour : Object
@@ -25,12 +23,10 @@ namespace UnityEngine
 		class Binding { public string trigger; public StateMachineBehaviour behaviour; }
 
 		// The attached behaviours are templates; each Animator (and each Instantiate'd copy) makes its own instances on first use.
-		[SerializeField] List<Binding> bindings = new List<Binding>();
-		Dictionary<string, List<StateMachineBehaviour>> live;
+		List<Binding> bindings = new List<Binding>();
+		[NonSerialized] Dictionary<string, List<StateMachineBehaviour>> live;
 		readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-		string state;
-
-		[field: SerializeField] public float speed { get; set; } = 1f;
+		[NonSerialized] string state;
 
 		public void AddBehaviour(string trigger, StateMachineBehaviour b)
 		{
@@ -42,12 +38,9 @@ namespace UnityEngine
 		public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && v is bool b && b;
 		public void SetFloat(string name, float value) => parameters[name] = value;
 		public float GetFloat(string name) => parameters.TryGetValue(name, out object v) && v is float f ? f : 0f;
-		public void SetInteger(string name, int value) => parameters[name] = value;
-		public int GetInteger(string name) => parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
-		public void ResetTrigger(string name) => parameters[name] = false;
 
-		// A trigger with behaviours is consumed by its transition at once (the previous trigger's state is left first);
-		// other triggers stay set until reset.
+		// Any other trigger leaves the current trigger's state (OnStateExit); a trigger with behaviours is consumed by its
+		// transition at once and enters its state again (OnStateEnter), even when already there. Other triggers stay set.
 		public void SetTrigger(string name)
 		{
 			parameters[name] = true;
@@ -61,12 +54,13 @@ namespace UnityEngine
 					list.Add(copy(b.behaviour));
 				}
 			}
+			if (state != null && state != name)
+				foreach (var b in live[state]) b.OnStateExit(this, new AnimatorStateInfo(), 0);
+			state = null;
 			if (!live.TryGetValue(name, out var entered)) return;
 			parameters[name] = false;
-			if (state != null && state != name)
-				foreach (var b in live[state]) b.OnStateExit(this, new AnimatorStateInfo { name = state }, 0);
 			state = name;
-			foreach (var b in entered) b.OnStateEnter(this, new AnimatorStateInfo { name = name }, 0);
+			foreach (var b in entered) b.OnStateEnter(this, new AnimatorStateInfo(), 0);
 		}
 
 		// A fresh instance of the behaviour's type with the template's public fields.
@@ -81,7 +75,7 @@ namespace UnityEngine
 
 	public class ParticleSystem : Component
 	{
-		bool playing;
+		[NonSerialized] bool playing;
 		public bool isPlaying => playing;
 
 		public void Play(bool withChildren = true) { foreach (var p in systems(withChildren)) p.playing = true; }

@@ -21,15 +21,15 @@ namespace UnityEngine
 
 	public class AudioSource : Behaviour
 	{
-		[field: SerializeField] public AudioClip clip { get; set; }
-		[field: SerializeField] public float volume { get; set; } = 1f;
-		[field: SerializeField] public float pitch { get; set; } = 1f;
-		[field: SerializeField] public bool loop { get; set; }
-		[field: SerializeField] public bool playOnAwake { get; set; } = true;
-		[field: SerializeField] public AudioRolloffMode rolloffMode { get; set; }
+		public AudioClip clip { get; set; }
+		public float volume { get; set; } = 1f;
+		public float pitch { get; set; } = 1f;
+		public bool loop { get; set; }
+		public bool playOnAwake { get; set; } = true;
+		public AudioRolloffMode rolloffMode { get; set; }
 
-		bool playing, paused;
-		float startedAt;
+		[NonSerialized] bool playing, paused;
+		[NonSerialized] float startedAt;
 
 		// Audio runs on unscaled time, faster or slower with pitch.
 		public bool isPlaying => playing && !paused && clip != null && (loop || (Time.unscaledTime - startedAt) * Math.Abs(pitch) < clip.length);

@@ -2,20 +2,17 @@
 // AndroidJavaClass answers the calls the game's native helper class gets, as this device would.
 using System;
 using System.IO;
-using System.Text;
 
 namespace UnityEngine
 {
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
-		public string url { get; }
 		public byte[] bytes { get; } = new byte[0];
 		public string error { get; }
 
 		// Reading a local file finishes at once.
 		public WWW(string url)
 		{
-			this.url = url;
 			if (!url.StartsWith("file://", StringComparison.OrdinalIgnoreCase)) { error = "Cannot connect to destination host"; return; }
 			string path = new Uri(url).LocalPath;
 			if (File.Exists(path)) bytes = File.ReadAllBytes(path);
@@ -24,7 +21,6 @@ namespace UnityEngine
 
 		public bool isDone => true;
 		public override bool keepWaiting => false;
-		public string text => Encoding.UTF8.GetString(bytes);
 
 		// A new texture on each read, as Unity; null when the data is not an image.
 		public Texture2D texture

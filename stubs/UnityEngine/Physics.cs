@@ -10,14 +10,14 @@ namespace UnityEngine
 		static Collider2D() { Host.Resetting += () => all.Clear(); }
 		public Collider2D() { all.Add(this); }
 
-		[field: SerializeField] public Vector2 offset { get; set; }
+		public Vector2 offset { get; set; }
 		public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
 		public virtual bool OverlapPoint(Vector2 point) => false;
 	}
 
 	public class BoxCollider2D : Collider2D
 	{
-		[field: SerializeField] public Vector2 size { get; set; } = Vector2.one;
+		public Vector2 size { get; set; } = new Vector2(1, 1);
 
 		public override Bounds bounds => Renderer.worldBounds(transform, offset, size);
 

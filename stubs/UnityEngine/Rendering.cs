@@ -8,13 +8,12 @@ namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
-		[field: SerializeField] public bool orthographic { get; set; }
-		[field: SerializeField] public float orthographicSize { get; set; } = 5f;
-		[field: SerializeField] public float fieldOfView { get; set; } = 60f;
-		[field: SerializeField] public float nearClipPlane { get; set; } = 0.3f;
-		[field: SerializeField] public float farClipPlane { get; set; } = 1000f;
-		[field: SerializeField] public Color backgroundColor { get; set; } = new Color(0.192f, 0.302f, 0.475f, 0f);
-		[field: SerializeField] public RenderTexture targetTexture { get; set; }
+		public bool orthographic { get; set; }
+		public float orthographicSize { get; set; } = 5f;
+		public float fieldOfView { get; set; } = 60f;
+		public float nearClipPlane { get; set; } = 0.3f;
+		public Color backgroundColor { get; set; } = new Color(0.192f, 0.302f, 0.475f, 0f);
+		public RenderTexture targetTexture { get; set; }
 
 		// The first enabled camera on an active object tagged "MainCamera".
 		public static Camera main
@@ -48,13 +47,6 @@ namespace UnityEngine
 			return transform.position + transform.rotation * local;
 		}
 
-		public Vector3 WorldToScreenPoint(Vector3 p)
-		{
-			Vector3 local = Quaternion.Inverse(transform.rotation) * (p - transform.position);
-			Vector2 half = halfView(local.z);
-			return new Vector3((local.x / half.x + 1) / 2 * pixelWidth, (local.y / half.y + 1) / 2 * pixelHeight, local.z);
-		}
-
 		public Ray ScreenPointToRay(Vector3 p)
 		{
 			Vector3 near = ScreenToWorldPoint(new Vector3(p.x, p.y, nearClipPlane));
@@ -71,13 +63,10 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		[field: SerializeField] public bool enabled { get; set; } = true;
-		[field: SerializeField] public int sortingOrder { get; set; }
-		[field: SerializeField] public string sortingLayerName { get; set; } = "Default";
-		[SerializeField] Material m_Material;
-		bool instanced;
-
-		public Material sharedMaterial { get => m_Material; set { m_Material = value; instanced = false; } }
+		public bool enabled { get; set; } = true;
+		public int sortingOrder { get; set; }
+		Material m_Material;
+		[NonSerialized] bool instanced;
 
 		// As Unity: the first read makes this renderer its own copy of the shared material.
 		public Material material
@@ -92,7 +81,7 @@ namespace UnityEngine
 				}
 				return m_Material;
 			}
-			set => sharedMaterial = value;
+			set { m_Material = value; instanced = true; }
 		}
 
 		internal virtual Bounds localBounds => new Bounds(Vector3.zero, Vector3.zero);
@@ -110,16 +99,14 @@ namespace UnityEngine
 
 	public class SpriteRenderer : Renderer
 	{
-		[field: SerializeField] public Sprite sprite { get; set; }
-		[field: SerializeField] public Color color { get; set; } = Color.white;
-		[field: SerializeField] public bool flipX { get; set; }
-		[field: SerializeField] public bool flipY { get; set; }
+		public Sprite sprite { get; set; }
+		public Color color { get; set; } = Color.white;
 
 		internal override Bounds localBounds => sprite != null ? sprite.bounds : base.localBounds;
 
 		internal override string screenLine()
 		{
-			if (!enabled || sprite == null) return null;
+			if (!enabled || sprite == null || color.a <= 0f) return null;
 			Vector3 p = transform.position;
 			return string.Format(CultureInfo.InvariantCulture, "sprite {0} ({1}) at {2:0.##},{3:0.##}", gameObject.name, sprite.name, p.x, p.y);
 		}
@@ -144,7 +131,6 @@ namespace UnityEngine
 			floats = new Dictionary<string, float>(source.floats);
 		}
 
-		public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
 		public void SetColor(string name, Color value) => colors[name] = value;
 		public Color GetColor(string name) => colors.TryGetValue(name, out Color c) ? c : Color.white;
 		public void SetFloat(string name, float value) => floats[name] = value;
@@ -194,16 +180,7 @@ namespace UnityEngine
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 		public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) { resize(width, height); format = textureFormat; }
 
-		bool hasAlpha => format != TextureFormat.RGB24;
-
-		public Color GetPixel(int x, int y) => pixels[Mathf.Clamp(y, 0, h - 1) * w + Mathf.Clamp(x, 0, w - 1)];
-		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < w && y < h) pixels[y * w + x] = c; }
-		public Color[] GetPixels() => (Color[])pixels.Clone();
-		public void SetPixels(Color[] colors)
-		{
-			if (colors.Length != pixels.Length) throw new ArgumentException("SetPixels: array size does not match the texture");
-			colors.CopyTo(pixels, 0);
-		}
+		void setPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < w && y < h) pixels[y * w + x] = c; }
 		public void Apply() { }
 
 		// Copies the source rectangle of the active render texture (rows count from the bottom, as in Unity).
@@ -215,18 +192,19 @@ namespace UnityEngine
 				{
 					int sx = (int)source.x + x, sy = (int)source.y + y;
 					Color c = src != null && sx < src.w && sy < src.h ? src.pixels[sy * src.w + sx] : Color.black;
-					SetPixel(destX + x, destY + y, c);
+					setPixel(destX + x, destY + y, c);
 				}
 		}
 
+		// Always written with an alpha channel (opaque for RGB24): BigGustave writes small opaque images as palettes it cannot read back.
 		public byte[] EncodeToPNG()
 		{
-			var b = BigGustave.PngBuilder.Create(w, h, hasAlpha);
+			var b = BigGustave.PngBuilder.Create(w, h, true);
 			for (int y = 0; y < h; y++)
 				for (int x = 0; x < w; x++)
 				{
 					Color c = pixels[y * w + x];
-					b.SetPixel(new BigGustave.Pixel(to8(c.r), to8(c.g), to8(c.b), hasAlpha ? to8(c.a) : (byte)255, false), x, h - 1 - y);
+					b.SetPixel(new BigGustave.Pixel(to8(c.r), to8(c.g), to8(c.b), format == TextureFormat.RGB24 ? (byte)255 : to8(c.a), false), x, h - 1 - y);
 				}
 			return b.Save(new BigGustave.PngBuilder.SaveOptions());
 		}
@@ -235,17 +213,22 @@ namespace UnityEngine
 		// Replaces size and contents with the PNG image; false if the data is not a PNG.
 		public bool LoadImage(byte[] data)
 		{
-			BigGustave.Png png;
-			try { png = BigGustave.Png.Open(data, (BigGustave.IChunkVisitor)null); }
+			Color[] read;
+			int pw, ph;
+			try
+			{
+				var png = BigGustave.Png.Open(data, (BigGustave.IChunkVisitor)null);
+				pw = png.Width; ph = png.Height; read = new Color[pw * ph];
+				for (int y = 0; y < ph; y++)
+					for (int x = 0; x < pw; x++)
+					{
+						BigGustave.Pixel p = png.GetPixel(x, ph - 1 - y);
+						read[y * pw + x] = new Color(p.R / 255f, p.G / 255f, p.B / 255f, p.A / 255f);
+					}
+			}
 			catch (Exception) { return false; }
-			resize(png.Width, png.Height);
+			w = pw; h = ph; pixels = read;
 			format = TextureFormat.RGBA32;
-			for (int y = 0; y < h; y++)
-				for (int x = 0; x < w; x++)
-				{
-					BigGustave.Pixel p = png.GetPixel(x, h - 1 - y);
-					pixels[y * w + x] = new Color(p.R / 255f, p.G / 255f, p.B / 255f, p.A / 255f);
-				}
 			return true;
 		}
 	}

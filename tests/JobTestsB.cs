@@ -1,0 +1,263 @@
+using System.IO;
+using System.Linq;
+using DrariVo;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class JobTestsB : GameTest
+{
+	static T[] inScene<T>() where T : Component
+	{
+		return GameObject.Find("Scene").GetComponentsInChildren<T>(true);
+	}
+
+	static T find<T>(string name) where T : Component
+	{
+		return inScene<T>().Last(c => c.name == name);
+	}
+
+	/// <summary>Plays a round with no taps until the results show (tutorial part one already done).</summary>
+	void toResults()
+	{
+		boot();
+		PlayerDataManager.Instance.playerData.isInitialTutorialComplete = true;
+		run("click Play");
+		for (int i = 0; i < 120 && MenuStateMainMenu.menuState != MenuStateMainMenu.MainMenuSubState.MenuResults; i++) Host.Wait(0.5f);
+		Assert.Equal(MenuStateMainMenu.MainMenuSubState.MenuResults, MenuStateMainMenu.menuState);
+	}
+
+	[Fact]
+	public void J13_language_select_sets_saves_and_reloads()
+	{
+		boot();
+		Assert.Contains("label LanguageLabel: \"English\"", run("click Options", "screen"));
+		run("click Language", "click LangGerman", "wait 1");
+		Assert.Equal("German", LocalizationManager.Instance.getLanguage());
+		Assert.Equal("German", DataManager.Load<PlayerData>("playerData").settingLanguage);
+		Assert.Equal("de", Palantir.Instance.getLanguageKey());
+		Assert.False(find<LanguageSelectPanel>("LanguagePanel").gameObject.activeSelf);
+		string s = run("click Tutorial", "screen");
+		Assert.Contains("label LanguageLabel: \"Deutsch\"", s);
+		DialogBox box = inScene<DialogBox>().Single();
+		Assert.Same(LocalizationManager.Instance.secondaryFont, box.titleLabel.font);
+		Assert.Same(LocalizationManager.Instance.secondaryFont, box.button[1].buttonLabel.font);
+	}
+
+	[Fact]
+	public void J14_dialog_buttons_and_back_key_close_the_newest()
+	{
+		boot();
+		run("click Options", "click Tutorial");
+		DialogBox box = inScene<DialogBox>().Single();
+		Assert.Equal("Tutorial", box.titleLabel.text);
+		Assert.Equal("YES", box.button[1].buttonLabel.text);
+		run("click No", "wait 0.5");
+		Assert.Empty(inScene<DialogBox>());
+		Assert.True(MenuStateManager.isMenuScene(MenuScene.MAIN));
+
+		GameObject options = find<PopupPanel>("OptionsPanel").gameObject;
+		LanguageSelectPanel language = find<LanguageSelectPanel>("LanguagePanel");
+		run("click Language", "wait 1", "back", "wait 1");
+		Assert.False(language.gameObject.activeSelf);
+		Assert.True(options.activeSelf);
+		run("back", "wait 1");
+		Assert.False(options.activeSelf);
+		run("back", "wait 0.2");
+		Assert.DoesNotContain("error: ", all);
+	}
+
+	[Fact]
+	public void J15_share_score_asks_permission_then_shares_png()
+	{
+		toResults();
+		int score = PlayerDataManager.Instance.tempGameStats.score;
+		string png = Path.Combine(saveDir, "scoreshare.png");
+		Assert.False(File.Exists(png));
+		run("click Share", "wait 0.5");
+		DialogBox box = inScene<DialogBox>().Single();
+		Assert.Equal(LocalizationManager.Instance.getText("PermPromptHeader"), box.titleLabel.text);
+		string s = run("click Yes");
+		Assert.Contains("android: permissions granted: android.permission.WRITE_EXTERNAL_STORAGE", s);
+		string line = s.Split('\n').Single(l => l.Contains("image " + png));
+		Assert.Matches("text \"(I scored " + score + " points!|Come and smash monsters with me!) https://", line);
+		Assert.Equal(new byte[] { 137, 80, 78, 71 }, File.ReadAllBytes(png).Take(4));
+		Assert.True(find<SystemModalManager>("SystemModal").modalPanel.activeSelf);
+		run("wait 1.2");
+		Assert.False(find<SystemModalManager>("SystemModal").modalPanel.activeSelf);
+		// One share sheet: the invite button must not answer the share button's permission request.
+		Assert.Single(System.Text.RegularExpressions.Regex.Matches(s, "android share "));
+	}
+
+	[Fact]
+	public void J16_invite_friends_shares_the_invite_image()
+	{
+		toResults();
+		run("click Invite", "wait 0.2");
+		Assert.Single(inScene<DialogBox>());
+		string s = run("click Yes");
+		string png = Path.Combine(saveDir, "shareimg.png");
+		Assert.Contains("Come and smash monsters with me! https://play.google.com/store/apps/details?id=", s);
+		Assert.Contains("image " + png, s);
+		Assert.Equal(new byte[] { 137, 80, 78, 71 }, File.ReadAllBytes(png).Take(4));
+		// Permission granted now: a second invite shares at once.
+		s = run("click Invite");
+		Assert.Contains("image " + png, s);
+		Assert.Empty(inScene<DialogBox>());
+	}
+
+	[Fact]
+	public void J17_overlay_signs_in_first_and_shows_reported_scores()
+	{
+		toResults();
+		Assert.False(Social.localUser.authenticated);
+		string s = run("click Leaderboards");
+		Assert.True(Social.localUser.authenticated);
+		Assert.True(s.IndexOf("social: signed in") < s.IndexOf("social: leaderboards: YOUR_LEADERBOARD_HIGHSCORES_ID "
+			+ PlayerDataManager.Instance.tempGameStats.score));
+		s = run("click Achievements");
+		Assert.DoesNotContain("signed in", s);
+		Assert.Contains("social: achievements: ", s);
+	}
+
+	[Fact]
+	public void J18_progress_panel_clears_badge_and_pages_snap()
+	{
+		boot();
+		GameObject badge = find<Image>("ProgressBadge").gameObject;
+		Assert.True(badge.activeSelf);
+		run("click Progress", "wait 0.5");
+		Assert.False(badge.activeSelf);
+		Assert.True(PlayerDataManager.Instance.getMiscMetaDataFlag("progressPanelBadge"));
+		HorizontalScrollSnap snap = find<HorizontalScrollSnap>("ProgressPages");
+		Assert.Equal(1, snap.getCurrentScreenIndex());
+		Assert.Equal(3, find<RectTransform>("Bullets").childCount);
+		run("drag ProgressPages -300", "wait 2");
+		Assert.Equal(2, snap.getCurrentScreenIndex());
+		Assert.InRange(snap.ScreensContainer.localPosition.x, -1f, 1f);
+	}
+
+	[Fact]
+	public void J19_debug_panel_autoplay_ads_and_scene_switch()
+	{
+		try {
+			boot();
+			PlayerDataManager.Instance.playerData.isInitialTutorialComplete = true;
+			run("click Debug", "click AutoPlay", "click Play", "wait 12");
+			Assert.NotNull(GameManager.Instance.playerObject.GetComponent<PlayerAI>());
+			Assert.Equal(GameState.Playing, GameManager.Instance.gameStats.gameState);
+			Assert.True(GameManager.Instance.gameStats.score > 0);
+			run("click GoToMain", "wait 1");
+			Assert.True(MenuStateManager.isMenuScene(MenuScene.MAIN));
+			AdManager.Instance.FetchStaticInterstitial();
+			AdManager.Instance.FetchVideoInterstitial();
+			AdManager.Instance.FetchRewardedVideoAds();
+			int coins = PlayerDataManager.Instance.securePlayerData.coins;
+			string s = run("click ShowStatic", "click ShowVideo", "click ShowRewarded");
+			Assert.Contains("ads: showing static interstitial", s);
+			Assert.Contains("ads: showing video interstitial", s);
+			Assert.Contains("ads: showing rewarded video", s);
+			Assert.Equal(coins + 10, PlayerDataManager.Instance.securePlayerData.coins);
+			Assert.Equal(1f, Time.timeScale);
+			run("click GoToGame", "wait 1");
+			Assert.True(MenuStateManager.isMenuScene(MenuScene.GAME));
+		} finally {
+			ButtonDebug.isAutoPlay = false;
+		}
+	}
+
+	[Fact]
+	public void J20_app_wall_lists_titles_in_order_and_opens_links()
+	{
+		boot();
+		GameObject wallObj = new GameObject("AppWall");
+		wallObj.AddComponent<RectTransform>();
+		PalantirAppWall wall = wallObj.AddComponent<PalantirAppWall>();
+		wall.bannerRectTransform = new GameObject("Banner").AddComponent<RectTransform>();
+		wall.bannerRectTransform.SetParent(wallObj.transform, false);
+		wall.dimmer = new GameObject("WallDimmer").AddComponent<Image>();
+		wall.dimmer.transform.SetParent(wallObj.transform, false);
+		wall.headerText = new GameObject("Header").AddComponent<Text>();
+		GameObject content = new GameObject("Content");
+		content.transform.SetParent(wall.bannerRectTransform, false);
+		wall.contentVerticalLayoutGroup = content.AddComponent<VerticalLayoutGroup>();
+		wall.contentContentSizeFitter = content.AddComponent<ContentSizeFitter>();
+		wall.badgeNew = SceneBuilder.sprite("badge_new");
+		wall.badgeHot = SceneBuilder.sprite("badge_hot");
+
+		wall.loadData(Palantir.Instance.titles);
+		wall.show();
+		run("wait 1");
+		Assert.Equal("More Games", wall.headerText.text);
+		string[] nodes = Enumerable.Range(0, content.transform.childCount).Select(i => content.transform.GetChild(i).name).ToArray();
+		Assert.Equal(new[] { "node_title_lantern", "node_title_pebble", "node_title_moss" }, nodes);
+		PalantirAppWallNode lantern = content.transform.GetChild(0).GetComponent<PalantirAppWallNode>();
+		Assert.Equal("Lantern Lagoon", lantern.appTitle.text);
+		Assert.Same(wall.badgeHot, lantern.badgeIcon.sprite);
+		Assert.False(content.transform.GetChild(2).GetComponent<PalantirAppWallNode>().badgeContainer.gameObject.activeSelf);
+		Assert.InRange(wall.bannerRectTransform.anchoredPosition.y, -1f, 1f);
+		Assert.True(wall.dimmer.gameObject.activeSelf);
+		Assert.Contains("open url: https://play.google.com/store/apps/details?id=com.example.pebblepilot", run("click node_title_pebble"));
+		wall.hide();
+		run("wait 1.5");
+		Assert.True(wall == null);
+	}
+
+	[Fact]
+	public void J21_power_skills_wall_expires_and_slow_waits_out_push_back()
+	{
+		boot();
+		PowerSkill.Wall(2f, new[] { 0, 2, 5 });
+		Wall[] walls = inScene<Wall>().OrderBy(w => w.transform.position.x).ToArray();
+		Assert.Equal(new[] { -SceneBuilder.LANE_X, SceneBuilder.LANE_X }, walls.Select(w => w.transform.position.x));
+		Assert.All(walls, w => Assert.Equal(4.7f, w.transform.position.y));
+		run("wait 1.5");
+		Assert.Equal(2, inScene<Wall>().Length);
+		run("wait 1");
+		Assert.Empty(inScene<Wall>());
+
+		StageManager sm = StageManager.Instance;
+		PowerSkill.Slow(1f, 0.5f);
+		Assert.True(PowerSkill.Instance.isSlowActivated());
+		sm.enemyForwardMovementFreeze = true;
+		run("wait 2");
+		Assert.True(PowerSkill.Instance.isSlowActivated());
+		Assert.Equal(0.5f, sm.enemyTimeScale);
+		sm.enemyForwardMovementFreeze = false;
+		run("wait 1.2");
+		Assert.False(PowerSkill.Instance.isSlowActivated());
+		Assert.Equal(1f, sm.enemyTimeScale);
+	}
+
+	[Fact]
+	public void J22_stage_test_scene_writes_its_logs()
+	{
+		boot("StageTest");
+		string dir = Path.Combine(Application.dataPath, "debuglogs");
+		Assert.NotEmpty(File.ReadAllText(Path.Combine(dir, "stagemanager_results.txt")));
+		Assert.True(File.ReadAllLines(Path.Combine(dir, "stagemanager_test.csv")).Length > 1);
+	}
+
+	[Fact]
+	public void J23_progress_survives_restart_and_data_manager_round_trips()
+	{
+		boot();
+		PlayerDataManager pdm = PlayerDataManager.Instance;
+		pdm.securePlayerData.coins = 42;
+		pdm.securePlayerData.highscore = 1234;
+		pdm.setMiscMetaDataFlag("seen", true);
+		restart();
+		pdm = PlayerDataManager.Instance;
+		Assert.Equal(42, pdm.securePlayerData.coins);
+		Assert.Equal(1234, pdm.securePlayerData.highscore);
+		Assert.True(pdm.getMiscMetaDataFlag("seen"));
+		Assert.Contains("label Coins: \"42\"", screen());
+		Assert.DoesNotContain("<coins>", File.ReadAllText(Path.Combine(saveDir, "playerprefs.txt")));
+
+		DataManager.Save("stats", new GameStats { score = 77 });
+		Assert.Equal(77, DataManager.Load<GameStats>("stats").score);
+		DataManager.Delete("stats");
+		Assert.Null(DataManager.Load<GameStats>("stats"));
+		Assert.Equal("päss", DataManager.Decrypt(DataManager.Encrypt("päss")));
+	}
+}
