@@ -46,7 +46,7 @@ public class ButtonInviteFriends : MonoBehaviour {
 			if (details1) {
 				Prime31.EtceteraAndroid.requestPermissions(new string[1]{
 					"android.permission.WRITE_EXTERNAL_STORAGE"
-				}, 575757);
+				}, 575758);
 			} else {
 				string details2 = LocalizationManager.Instance.getText("PermPromptHeader");
 				string details3 = LocalizationManager.Instance.getText("PermPromptBody");
@@ -89,7 +89,7 @@ public class ButtonInviteFriends : MonoBehaviour {
 	#region Native Callback and Dialog Methods
 
 	private void onPermissionRequestEvent(Prime31.EtceteraAndroidManager.PermissionsResult result) {
-		if ((int)result.requestCode == 575757) {
+		if ((int)result.requestCode == 575758) {
 			// create a simple dictionary though because the grantResults[] array has to line up with the permissions[] array
 			var dic = new System.Collections.Generic.Dictionary<string, bool>();
 			for (var i = 0; i < result.permissions.Length; i++)
@@ -118,7 +118,7 @@ public class ButtonInviteFriends : MonoBehaviour {
 		if (buttonIndex == 1) {
 			Prime31.EtceteraAndroid.requestPermissions(new string[1]{
 				"android.permission.WRITE_EXTERNAL_STORAGE"
-			}, 575757);
+			}, 575758);
 		} else {
 			
 		}

@@ -249,16 +249,16 @@ public class PlayerDataManager : MonoBehaviour {
 		return playerData.miscMetaDataFlags.Contains(key);
 	}
 
-	public void setMiscMetaDataFlag(string key, bool isSaveNow) {
+	public void setMiscMetaDataFlag(string key, bool isSaveDeferred) {
 		if(!playerData.miscMetaDataFlags.Contains(key)) {
 			playerData.miscMetaDataFlags.Add(key);
 		}
-		if(isSaveNow) savePlayerData();
+		if(!isSaveDeferred) savePlayerData();
 	}
 
-	public void removeMiscMetaDataFlag(string key, bool isSaveNow) {
+	public void removeMiscMetaDataFlag(string key, bool isSaveDeferred) {
 		playerData.miscMetaDataFlags.Remove(key);
-		if(isSaveNow) savePlayerData();
+		if(!isSaveDeferred) savePlayerData();
 	}
 	#endregion
 }

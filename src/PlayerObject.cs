@@ -141,9 +141,9 @@ public class PlayerObject : MonoBehaviour
 			secretCodeEntry.Enqueue(elem);
 			// The queue keeps the last nine taps; the check runs once nine are held, so the code
 			// must be the latest nine taps in order.
-			if (secretCodeEntry.Count > 9)
+			if (secretCodeEntry.Count > 9) secretCodeEntry.Dequeue();
+			if (secretCodeEntry.Count == 9)
 			{
-				secretCodeEntry.Dequeue();
 				var a = secretCodeEntry.ToArray();
 				if (a[0] == GameElement.RED && a[1] == GameElement.BLUE && a[2] == GameElement.GREEN &&
 					a[3] == GameElement.GREEN && a[4] == GameElement.RED && a[5] == GameElement.BLUE &&
@@ -448,7 +448,7 @@ public class PlayerObject : MonoBehaviour
 				// Kill the neutralized enemy
 				if (bombEnemyEntity != null) bombEnemyEntity.kill();
 				// The guard skips removal when no bomb enemy was found and the index is still -1.
-				if (enemyEntity.Count > bombEnemyEntityListIndex) enemyEntity.RemoveAt(bombEnemyEntityListIndex);
+				if (bombEnemyEntityListIndex >= 0 && enemyEntity.Count > bombEnemyEntityListIndex) enemyEntity.RemoveAt(bombEnemyEntityListIndex);
 				
 				yield break;
 			}

@@ -76,12 +76,23 @@ public class JobTestsA : GameTest
 		Assert.False(gm.playerObject.isInputFrozen);
 	}
 
+	/// <summary>Units a second that the next row moves down.</summary>
+	float rowSpeed()
+	{
+		waitFor(() => front() != null, 5f);
+		Transform row = front().transform;
+		float y = row.position.y;
+		run("wait 0.5");
+		return (y - row.position.y) / 0.5f;
+	}
+
 	[Fact]
 	public void J03_fifty_rows_clear_the_stage()
 	{
 		bootReturning();
 		run("click Debug", "click AutoPlay", "click Debug", "click Play");
 		try {
+			float speed = rowSpeed();
 			waitFor(() => gm.nextStageNotificationPanel.gameObject.activeSelf, 60f);
 			Assert.Equal("Stage 2", gm.nextStageHeader.text);
 			Assert.Equal(0, sm.stageId);
@@ -90,6 +101,7 @@ public class JobTestsA : GameTest
 			Assert.Equal("Stage 2", gm.stageLabel.text);
 			Assert.Equal(GameState.Playing, gm.gameStats.gameState);
 			Assert.Equal(50, gm.playerObject.accumulatedKillCount);
+			Assert.InRange(rowSpeed(), speed * 1.07f, speed * 1.13f);
 		} finally {
 			ButtonDebug.isAutoPlay = false;
 		}
@@ -123,11 +135,14 @@ public class JobTestsA : GameTest
 
 		// The roll is seeded on the frame before the front row reaches the heroes (y -7.9).
 		waitFor(() => front() != null && front().transform.position.y < -7.5f, 30f);
-		while (front().transform.position.y > -7.88f) run("wait 0.01");
+		for (float y = front().transform.position.y, step = 0f; y - 1.5f * step > -7.9f; ) {
+			run("wait 0.01");
+			step = y - front().transform.position.y;
+			y -= step;
+		}
 		Random.InitState(luckySeed(0.2f));
-		float y0 = front().transform.position.y; GameState g0 = gm.gameStats.gameState;
 		run("wait 0.1");
-		Assert.True(gm.playerObject.isReviveUsed, y0 + " " + g0 + " " + gm.gameStats.gameState + " " + front().transform.position.y + " " + all.Substring(all.Length - 2000));
+		Assert.True(gm.playerObject.isReviveUsed);
 		Assert.Equal(1, pdm.securePlayerData.resurrectionCounter);
 		run("wait 5");
 		Assert.Equal(GameState.Playing, gm.gameStats.gameState);
@@ -181,16 +196,18 @@ public class JobTestsA : GameTest
 	}
 
 	/// <summary>Ends a round that the save has made due for an interstitial.</summary>
-	string adRound()
+	string adRound(int chestSkipped = 0)
 	{
 		pdm.securePlayerData.roundsPlayed = 3;
 		pdm.securePlayerData.freeChestClaimed = true;
-		pdm.playerData.rewardedChestSkipped = 0;
+		pdm.playerData.rewardedChestSkipped = chestSkipped;
 		pdm.playerData.adFreeInitiateTime = 0;
 		pdm.tempSessionGameRounds = 1;
-		string s = run(MenuStateManager.isMenuScene(MenuScene.MAIN) && onResults() ? "click Retry" : "click Play");
+		int mark = all.Length;
+		run(onResults() ? "click Retry" : "click Play");
 		waitFor(onResults, 40f);
-		return s + run("wait 0.5");
+		run("wait 0.5");
+		return all.Substring(mark);
 	}
 
 	[Fact]
@@ -199,7 +216,8 @@ public class JobTestsA : GameTest
 		bootReturning();
 		string s = adRound();
 		Assert.Contains("palantir: interstitial ", s);
-		Assert.Equal(0f, Time.timeScale == 0f ? 1f : 0f);
+		Assert.Contains("button CloseAd", screen());
+		run("click CloseAd", "wait 1");
 
 		// Once every promo title was shown this session, the mediation's video plays.
 		while (DrariVo.Palantir.Instance.isEligibleToShowInterstitial()) DrariVo.Palantir.Instance.showInterstitial();
@@ -209,11 +227,150 @@ public class JobTestsA : GameTest
 		Assert.Contains("ads: showing video interstitial", s);
 		Assert.Equal(1f, Time.timeScale);
 
-		// None for golden pass owners.
-		pdm.addGameShopItem("dobu.goldenpass");
+		// None when the chest is due (the round makes it the third skipped), nor for golden pass owners.
 		AdManager.Instance.FetchVideoInterstitial();
+		s = adRound(2);
+		Assert.DoesNotContain("ads: showing", s);
+		Assert.Contains("button Chest", screen());
+		pdm.addGameShopItem("dobu.goldenpass");
 		s = adRound();
 		Assert.DoesNotContain("ads: showing", s);
 		Assert.True(AdManager.Instance.IsVideoInterstitialLoaded());
+	}
+
+	[Fact]
+	public void J07_pause_stops_the_round_and_resume_counts_down()
+	{
+		bootReturning();
+		run("click Play");
+		waitFor(() => front() != null, 5f);
+		run("click Pause");
+		Assert.Equal(GameState.Paused, gm.gameStats.gameState);
+		Assert.Contains("button Resume", screen());
+		float y = front().transform.position.y;
+		run("wait 2");
+		Assert.Equal(y, front().transform.position.y);
+
+		run("click Resume");
+		Assert.Contains("label Countdown: \"3\"", screen());
+		run("wait 1.2");
+		Assert.Contains("label Countdown: \"2\"", screen());
+		run("wait 1");
+		Assert.Contains("label Countdown: \"1\"", screen());
+		Assert.Equal(GameState.Paused, gm.gameStats.gameState);
+		run("wait 1.2");
+		Assert.Equal(GameState.Playing, gm.gameStats.gameState);
+		Assert.DoesNotContain("Countdown", screen());
+		run("wait 0.5");
+		Assert.True(front().transform.position.y < y);
+	}
+
+	[Fact]
+	public void J08_restart_asks_then_starts_a_new_round()
+	{
+		bootReturning();
+		run("click Play");
+		tapFrontRow(keys);
+		GameStats round = gm.gameStats;
+		run("click Restart");
+		Assert.Contains("label Body: \"", screen());
+		run("click No");
+		Assert.Same(round, gm.gameStats);
+		Assert.Equal(GameState.Playing, gm.gameStats.gameState);
+
+		run("click Restart", "click Yes", "wait 1");
+		Assert.NotSame(round, gm.gameStats);
+		Assert.Equal(GameState.Playing, gm.gameStats.gameState);
+		Assert.Equal(0, gm.playerObject.killCount);
+		Assert.Equal("0", gm.scoreLabel.text);
+		run("wait 3");
+		Assert.True(front().transform.position.y < 8.9f, "the new round runs");
+	}
+
+	[Fact]
+	public void J09_first_game_runs_tutorial_part_one_step_by_step()
+	{
+		boot();
+		run("click Play", "wait 2");
+		Assert.True(gm.isTutorialGame);
+		Assert.NotNull(TutorialManager.Instance);
+		Assert.Contains("button Next", screen());
+		for (int i = 0; i < 20 && TutorialManager.Instance != null; i++) run("click Next", "wait 2");
+		Assert.Null(TutorialManager.Instance);
+		Assert.False(gm.isTutorialGame);
+		Assert.True(gm.gameStats.score > 0);
+		Assert.True(pdm.playerData.isInitialTutorialComplete);
+		restart();
+		Assert.True(pdm.playerData.isInitialTutorialComplete);
+	}
+
+	[Fact]
+	public void J10_character_select_buys_with_coins_and_equips()
+	{
+		boot();
+		pdm.securePlayerData.coins = 200;
+		run("click SelectRed", "wait 1");
+		Assert.Contains("button Char9", screen());
+		Assert.Contains("label Char9Label: \"150\"", screen());
+		run("click Char9");
+		Assert.Contains("label Body: \"Unlock this hero for 150 coins?\"", screen());
+		run("click Yes", "wait 0.5");
+		Assert.True(pdm.isCharacterUnlocked(9));
+		Assert.Equal(50, pdm.securePlayerData.coins);
+		Assert.Contains("label Char9Label: \"USE\"", screen());
+
+		run("click Char4", "click Yes");
+		Assert.Contains("label Body: \"Not enough coins.\"", screen());
+		run("click OK");
+		Assert.False(pdm.isCharacterUnlocked(4));
+		Assert.Equal(50, pdm.securePlayerData.coins);
+
+		run("click Char9", "click CloseCharacterSelect", "wait 1");
+		Assert.Equal(9, pdm.getSelectedCharacter(GameElement.RED));
+		Assert.Contains("sprite HeroRed (hero_red_torvik", screen());
+		restart();
+		Assert.Equal(9, pdm.getSelectedCharacter(GameElement.RED));
+		Assert.Equal(50, pdm.securePlayerData.coins);
+	}
+
+	[Fact]
+	public void J11_restore_purchases_reports_and_marks_owned()
+	{
+		boot();
+		run("click Shop", "wait 0.5", "click RestorePurchases");
+		Assert.Contains("label Body: \"Your purchases have been restored.\"", screen());
+		Assert.Empty(pdm.securePlayerData.ownedShopItems);
+		run("click OK");
+		UnityEngine.Purchasing.Store.RecordPurchase("dobu.goldenpass");
+		run("click RestorePurchases");
+		Assert.True(pdm.isGameShopItemOwned("dobu.goldenpass"));
+		restart();
+		Assert.True(pdm.isGameShopItemOwned("dobu.goldenpass"));
+	}
+
+	[Fact]
+	public void J12_audio_toggles_flip_settings_music_and_images_and_save()
+	{
+		boot();
+		run("click Options", "wait 0.5");
+		Assert.True(AudioManager.Instance.isDedicatedClipPlaying(1));
+		Assert.Contains("image Music (music_on)", screen());
+		run("click Music");
+		Assert.False(pdm.playerData.settingBGM);
+		Assert.False(AudioManager.Instance.isDedicatedClipPlaying(1));
+		Assert.Contains("image Music (music_off)", screen());
+		run("click Sound");
+		Assert.False(pdm.playerData.settingSFX);
+		Assert.Contains("image Sound (sound_off)", screen());
+		run("click AllAudio");
+		Assert.True(pdm.playerData.settingBGM);
+		Assert.True(pdm.playerData.settingSFX);
+		Assert.True(AudioManager.Instance.isDedicatedClipPlaying(1));
+		Assert.Contains("image AllAudio (allaudio_on)", screen());
+		run("click Music");
+		restart();
+		Assert.False(pdm.playerData.settingBGM);
+		Assert.True(pdm.playerData.settingSFX);
+		Assert.False(AudioManager.Instance.isDedicatedClipPlaying(1));
 	}
 }

@@ -135,6 +135,8 @@ public class JobTestsB : GameTest
 		run("drag ProgressPages -300", "wait 2");
 		Assert.Equal(2, snap.getCurrentScreenIndex());
 		Assert.InRange(snap.ScreensContainer.localPosition.x, -1f, 1f);
+		restart();
+		Assert.False(find<Image>("ProgressBadge").gameObject.activeSelf);
 	}
 
 	[Fact]
@@ -207,7 +209,7 @@ public class JobTestsB : GameTest
 	public void J21_power_skills_wall_expires_and_slow_waits_out_push_back()
 	{
 		boot();
-		PowerSkill.Wall(2f, new[] { 0, 2, 5 });
+		PowerSkill.Wall(2f, new[] { 0, 5, 2 });
 		Wall[] walls = inScene<Wall>().OrderBy(w => w.transform.position.x).ToArray();
 		Assert.Equal(new[] { -SceneBuilder.LANE_X, SceneBuilder.LANE_X }, walls.Select(w => w.transform.position.x));
 		Assert.All(walls, w => Assert.Equal(4.7f, w.transform.position.y));
@@ -245,7 +247,7 @@ public class JobTestsB : GameTest
 		PlayerDataManager pdm = PlayerDataManager.Instance;
 		pdm.securePlayerData.coins = 42;
 		pdm.securePlayerData.highscore = 1234;
-		pdm.setMiscMetaDataFlag("seen", true);
+		pdm.setMiscMetaDataFlag("seen", false);
 		restart();
 		pdm = PlayerDataManager.Instance;
 		Assert.Equal(42, pdm.securePlayerData.coins);

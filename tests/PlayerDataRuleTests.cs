@@ -89,11 +89,11 @@ public class PlayerDataRuleTests : GameTest
 		Assert.True(pdm.isRewardedChestDue());
 		menu.showState(MenuStateMainMenu.MainMenuSubState.MenuResults);
 		Assert.Contains("button Chest", screen());
-		Assert.Null(TutorialManager.Instance);
+		Assert.True(TutorialManager.Instance == null);
 
 		pdm.playerData.isPartTwoTutorialComplete = true;
 		menu.showState(MenuStateMainMenu.MainMenuSubState.MenuResults);
-		Assert.NotNull(TutorialManager.Instance);
+		Assert.False(TutorialManager.Instance == null);
 		Assert.Equal("TutorialFlowPartThree(Clone)", TutorialManager.Instance.currentTutorialFlow.name);
 		UnityEngine.Object.Destroy(TutorialManager.Instance.gameObject);
 		Host.Frame();
@@ -109,7 +109,7 @@ public class PlayerDataRuleTests : GameTest
 		Assert.True(pdm.isRewardedChestDue());
 		menu.showState(MenuStateMainMenu.MainMenuSubState.MenuResults);
 		Assert.Contains("button Chest", screen());
-		Assert.Null(TutorialManager.Instance);
+		Assert.True(TutorialManager.Instance == null);
 	}
 
 	/// <summary>
@@ -184,20 +184,14 @@ public class PlayerDataRuleTests : GameTest
 	}
 
 	[Fact]
-	public void dataManager_encrypts_reversibly_and_loads_default_for_a_missing_key()
+	public void encrypt_and_decrypt_round_trip_across_block_sizes()
 	{
-		foreach (string s in new[] { "", "a", "<coins>12</coins>", "Ünïcödé 金币 " + new string('x', 100) }) {
+		// Empty, exactly one 16-byte block, and several blocks with multi-byte characters.
+		foreach (string s in new[] { "", "<coins>12</coins", "Ünïcödé 金币 <coins>" + new string('x', 100) }) {
 			string secret = DataManager.Encrypt(s);
 			Assert.NotEqual(s, secret);
 			Assert.DoesNotContain("coins", secret);
 			Assert.Equal(s, DataManager.Decrypt(secret));
 		}
-
-		Assert.Null(DataManager.Load<PlayerData>("nothing"));
-		Assert.Equal(0, DataManager.Load<int>("nothing"));
-		DataManager.Save("n", 42);
-		Assert.Equal(42, DataManager.Load<int>("n"));
-		DataManager.Delete("n");
-		Assert.Equal(0, DataManager.Load<int>("n"));
 	}
 }

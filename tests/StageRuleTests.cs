@@ -141,7 +141,7 @@ public class StageRuleTests : RoundTest
 		E[] rgb = { R, G, B };
 		int undef = 0, white = 0, bombs = 0;
 		foreach (E a in rgb) foreach (E b in rgb) foreach (E c in rgb) {
-			foreach (E[] lanes in buildRows(a, b, c, 20)) {
+			foreach (E[] lanes in buildRows(a, b, c, 80)) {
 				undef += lanes.Count(e => e == E.UNDEF);
 				white += lanes.Count(e => e == E.WHITE);
 				foreach (E bomb in lanes.Where(isBomb)) {

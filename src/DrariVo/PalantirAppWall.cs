@@ -62,9 +62,6 @@ namespace DrariVo
                 color.a = dimmerAlpha;
                 dimmer.color = color;
 
-                // Advances by fixedDeltaTime, not deltaTime, so the animation length follows the
-                // fixed step rather than the real frame time.
-                currTime += Time.fixedDeltaTime;
                 if (currTime >= easeDuration)
                 {
                     isLerp = false;
@@ -76,6 +73,9 @@ namespace DrariVo
                         Destroy(this.gameObject);
                     }
                 }
+                // Advances by fixedDeltaTime, not deltaTime, so the animation length follows the
+                // fixed step rather than the real frame time.
+                currTime += Time.fixedDeltaTime;
             }
 	    }
 

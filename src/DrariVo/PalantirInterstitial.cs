@@ -49,9 +49,6 @@ namespace DrariVo
                 color.a = dimmerAlpha;
                 dimmer.color = color;
 
-                // Uses fixedDeltaTime, so the duration follows the fixed step rather than the real
-                // frame time.
-                currTime += Time.fixedDeltaTime;
                 if (currTime >= easeDuration)
                 {
                     isLerp = false;
@@ -61,6 +58,9 @@ namespace DrariVo
                         Destroy(this.gameObject);
                     }
                 }
+                // Uses fixedDeltaTime, so the duration follows the fixed step rather than the real
+                // frame time.
+                currTime += Time.fixedDeltaTime;
             }
         }
 

@@ -171,10 +171,10 @@ public static class SceneBuilder
 		pause.textLabel = ui("Countdown", pauseContent.transform).AddComponent<TextMeshProUGUI>();
 		Button resume = button("Resume", pauseContent.transform, pause.hidePanel);
 		pause.buttonImage = resume.GetComponent<Image>();
-		Button restart = button("Restart", pauseContent.transform, null);
-		restart.onClick.AddListener(restart.gameObject.AddComponent<ButtonRestartGame>().OnClick);
 		pauseObj.SetActive(false);
 		button("Pause", hud.transform, pause.showPanel);
+		Button restart = button("Restart", hud.transform, null);
+		restart.onClick.AddListener(restart.gameObject.AddComponent<ButtonRestartGame>().OnClick);
 
 		GameObject flash = ui("FlashFilter", canvas);
 		angel.flashFilter = flash.AddComponent<Image>();
