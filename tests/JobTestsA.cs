@@ -305,6 +305,24 @@ public class JobTestsA : GameTest
 	}
 
 	[Fact]
+	public void J09_part_two_starts_once_the_score_reaches_120()
+	{
+		boot();
+		pdm.playerData.isInitialTutorialComplete = true;
+		run("click Debug", "click AutoPlay", "click Debug", "click Play");
+		try {
+			waitFor(() => TutorialManager.Instance != null, 60f);
+		} finally {
+			ButtonDebug.isAutoPlay = false;
+		}
+		Assert.True(gm.gameStats.score >= 120);
+		Assert.Equal("TutorialFlowPartTwo(Clone)", TutorialManager.Instance.currentTutorialFlow.name);
+		for (int i = 0; i < 20 && TutorialManager.Instance != null; i++) run("click Next", "wait 2");
+		Assert.Contains("analytics: Tutorial (Part 2) Complete", all);
+		Assert.True(pdm.playerData.isPartTwoTutorialComplete);
+	}
+
+	[Fact]
 	public void J10_character_select_buys_with_coins_and_equips()
 	{
 		boot();
@@ -331,6 +349,34 @@ public class JobTestsA : GameTest
 		restart();
 		Assert.Equal(9, pdm.getSelectedCharacter(GameElement.RED));
 		Assert.Equal(50, pdm.securePlayerData.coins);
+	}
+
+	[Fact]
+	public void J10_store_and_secret_heroes()
+	{
+		boot();
+		run("click SelectRed", "wait 1", "click Char12", "wait 0.5");
+		Assert.Contains("button RestorePurchases", screen());
+		run("click CloseShop", "click Char24", "click Yes");
+		Assert.Contains("open url: ", all);
+		Assert.False(pdm.isCharacterUnlocked(24));
+		run("click CloseCharacterSelect", "wait 1");
+
+		// The nine-tap code on the title: red blue green green red blue green blue red.
+		foreach (int lane in new[] { 0, 2, 1, 1, 0, 2, 1, 2, 0 }) run(touches[lane]);
+		Assert.True(pdm.isCharacterUnlocked(24));
+		Assert.Contains("label Body: \"" + LocalizationManager.Instance.getText("DiagSecretCharUnlocked") + "\"", screen());
+		run("click OK");
+
+		// The lineup 9, 7 and 17 at game over unlocks hero 25.
+		foreach (var hero in new[] { (9, GameElement.RED), (7, GameElement.GREEN), (17, GameElement.BLUE) }) {
+			pdm.unlockCharacter(hero.Item1, hero.Item2, true);
+			pdm.selectCharacter(hero.Item2, hero.Item1);
+		}
+		pdm.playerData.isInitialTutorialComplete = true;
+		run("click Play");
+		waitFor(onResults, 40f);
+		Assert.True(pdm.isCharacterUnlocked(25));
 	}
 
 	[Fact]

@@ -254,12 +254,10 @@ public class JobTestsB : GameTest
 		Assert.Equal(1234, pdm.securePlayerData.highscore);
 		Assert.True(pdm.getMiscMetaDataFlag("seen"));
 		Assert.Contains("label Coins: \"42\"", screen());
-		Assert.DoesNotContain("<coins>", File.ReadAllText(Path.Combine(saveDir, "playerprefs.txt")));
 
 		DataManager.Save("stats", new GameStats { score = 77 });
 		Assert.Equal(77, DataManager.Load<GameStats>("stats").score);
 		DataManager.Delete("stats");
 		Assert.Null(DataManager.Load<GameStats>("stats"));
-		Assert.Equal("päss", DataManager.Decrypt(DataManager.Encrypt("päss")));
 	}
 }

@@ -24,7 +24,7 @@ namespace UnityEngine.UI
 		[SerializeField] Sprite m_Sprite;
 		public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
 
-		internal override string screenLine() => enabled && m_Sprite != null ? $"image {gameObject.name} ({m_Sprite.name})" : null;
+		internal override string screenLine() => enabled && m_Sprite != null && color.a > 0f ? $"image {gameObject.name} ({m_Sprite.name})" : null;
 	}
 
 	public class RawImage : MaskableGraphic
@@ -40,7 +40,7 @@ namespace UnityEngine.UI
 		public virtual string text { get => m_Text; set => m_Text = value ?? ""; }
 		public Font font { get => m_Font; set => m_Font = value; }
 
-		internal override string screenLine() => enabled ? $"label {gameObject.name}: \"{m_Text}\"" : null;
+		internal override string screenLine() => enabled && color.a > 0f ? $"label {gameObject.name}: \"{m_Text}\"" : null;
 	}
 
 	public class Selectable : UIBehaviour
