@@ -12,7 +12,6 @@ namespace UnityEngine.Events
 	{
 		protected Delegate calls;
 
-		public void RemoveAllListeners() { calls = null; }
 
 		// A copy whose listeners that target remapped objects call the same method on remap(target).
 		internal UnityEventBase cloneRemapped(Func<object, object> remap)

@@ -43,7 +43,6 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj) => Destroy(obj, 0f);
 		public static void Destroy(Object obj, float t) { if (obj != null) World.pendingDestroys.Add((obj, Time.timeD + t)); }
-		public static void DestroyImmediate(Object obj) { if (obj != null) World.destroyNow(obj); }
 		public static void DontDestroyOnLoad(Object target) { } // nothing here ever unloads a scene
 
 		public static Object FindObjectOfType(Type type) => World.liveComponents().FirstOrDefault(c => type.IsInstanceOfType(c) && c.gameObject.activeInHierarchy);
@@ -129,7 +128,6 @@ namespace UnityEngine
 		}
 
 		public static GameObject Find(string name) => World.gameObjects.FirstOrDefault(g => g.inScene && g.activeInHierarchy && g.name == name);
-		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
 		public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 			=> World.gameObjects.Where(g => g.inScene && g.activeInHierarchy && g.tag == tag).ToArray();
@@ -148,7 +146,6 @@ namespace UnityEngine
 	{
 		GameObject go;
 		protected Component() { go = GameObject.constructing; }
-		internal void setGameObject(GameObject g) => go = g;
 
 		public GameObject gameObject => go;
 		public Transform transform => go.transform;
@@ -215,13 +212,10 @@ namespace UnityEngine
 			c.step();
 			return c;
 		}
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-		public void StopAllCoroutines() { foreach (var c in World.coroutines) if (c.owner == this) c.done = true; }
 
 		public void Invoke(string methodName, float time) => World.invokes.Add((this, methodName, Time.timeD + time));
 		public void CancelInvoke() => World.invokes.RemoveAll(i => i.owner == this);
 		public void CancelInvoke(string methodName) => World.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
-		public bool IsInvoking(string methodName) => World.invokes.Any(i => i.owner == this && i.method == methodName);
 	}
 
 	// Editor attributes: they only annotate fields and classes (SerializeField also marks a field for Instantiate's copy).

@@ -132,7 +132,6 @@ namespace UnityEngine
 		}
 
 		public void SetColor(string name, Color value) => colors[name] = value;
-		public Color GetColor(string name) => colors.TryGetValue(name, out Color c) ? c : Color.white;
 		public void SetFloat(string name, float value) => floats[name] = value;
 		public float GetFloat(string name) => floats.TryGetValue(name, out float f) ? f : 0f;
 	}

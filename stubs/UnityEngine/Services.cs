@@ -70,10 +70,8 @@ namespace UnityEngine
 		static void set(string key, object value) { values[key] = value; Save(); }
 		static T get<T>(string key, T defaultValue) => values.TryGetValue(key, out var v) && v is T t ? t : defaultValue;
 
-		public static void SetInt(string key, int value) => set(key, value);
 		public static void SetFloat(string key, float value) => set(key, value);
 		public static void SetString(string key, string value) => set(key, value ?? "");
-		public static int GetInt(string key, int defaultValue = 0) => get(key, defaultValue);
 		public static float GetFloat(string key, float defaultValue = 0f) => get(key, defaultValue);
 		public static string GetString(string key, string defaultValue = "") => get(key, defaultValue);
 		public static bool HasKey(string key) => values.ContainsKey(key);

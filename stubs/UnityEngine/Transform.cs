@@ -17,9 +17,7 @@ namespace UnityEngine
 		public int childCount => children.Count;
 		public Transform GetChild(int index) => children[index];
 		public Transform Find(string n) { foreach (var c in children) if (c.name == n) return c; return null; }
-		public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
 
-		public int GetSiblingIndex() => parentT == null ? World.gameObjects.IndexOf(gameObject) : parentT.children.IndexOf(this);
 		public void SetSiblingIndex(int index)
 		{
 			if (parentT == null) return;
@@ -27,7 +25,6 @@ namespace UnityEngine
 			parentT.children.Insert(System.Math.Clamp(index, 0, parentT.children.Count), this);
 		}
 		public void SetAsFirstSibling() => SetSiblingIndex(0);
-		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
 		public void SetParent(Transform p) => SetParent(p, true);
 		public void SetParent(Transform p, bool worldPositionStays)
