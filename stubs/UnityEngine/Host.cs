@@ -131,7 +131,8 @@ namespace UnityEngine
 		static void screen()
 		{
 			void walk(GameObject g) {
-				if (!g.activeSelf) return;
+				// A fully faded canvas group shows nothing of its subtree.
+				if (!g.activeSelf || g.GetComponent<CanvasGroup>() is CanvasGroup cg && cg.alpha <= 0f) return;
 				foreach (var c in g.components.ToArray()) {
 					if (c.destroyed || c is Behaviour b && !b.enabled) continue;
 					var line = c.screenLine();
