@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// One test a job for J2-J12, through the start's scene and the console host's commands.
+/// One test a job for J1-J12, through the start's scene and the console host's commands.
 /// </summary>
 public class JobTestsA : GameTest
 {
@@ -45,6 +45,19 @@ public class JobTestsA : GameTest
 			int lane = (e.element == GameElement.WHITE || e.element == GameElement.UNDEF) ? e.laneId : (int)e.element - 1;
 			run(lanes[lane]);
 		}
+	}
+
+	[Fact]
+	public void J01_boot_shows_the_title_menu()
+	{
+		boot();
+		string s = screen();
+		Assert.Contains("audio: play menuBgm", all);
+		Assert.Contains("--------- End Test. -----------", all);
+		Assert.DoesNotContain(">Error<", all);
+		Assert.Contains("button Play", s);
+		Assert.Contains("label Coins: \"0\"", s);
+		Assert.Contains("sprite HeroRed (hero_red_", s);
 	}
 
 	[Fact]
