@@ -30,7 +30,7 @@ public static class SceneBuilder
 		LocalizationManager loc = obj("LocalizationManager", r).AddComponent<LocalizationManager>();
 		loc.primaryFont = new Font("PrimaryFont");
 		loc.secondaryFont = new Font("SecondaryFont");
-		MainLoader mainLoader = obj("MainLoader", r).AddComponent<MainLoader>();
+		obj("MainLoader", r).AddComponent<MainLoader>();
 		MenuStateManager msm = obj("MenuStateManager", r).AddComponent<MenuStateManager>();
 		obj("CashShopManager", r).AddComponent<CashShopManager>();
 		obj("PowerSkill", r).AddComponent<PowerSkill>();
