@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using DrariVo;
@@ -241,19 +242,39 @@ public class JobTestsB : GameTest
 	}
 
 	[Fact]
-	public void J23_progress_survives_restart_and_data_manager_round_trips()
+	public void J23_progress_survives_restart_encrypted_and_data_manager_round_trips()
 	{
 		boot();
 		PlayerDataManager pdm = PlayerDataManager.Instance;
-		pdm.securePlayerData.coins = 42;
-		pdm.securePlayerData.highscore = 1234;
-		pdm.setMiscMetaDataFlag("seen", false);
+		pdm.securePlayerData.coins = 98765;
+		pdm.securePlayerData.highscore = 4321;
+		pdm.securePlayerData.freeChestClaimed = true;
+		pdm.addGameShopItem("dobu.goldenpass");
+		Assert.Equal(0, pdm.unlockCharacter(17, GameElement.BLUE, true));
+		// A save without a starter (one added to the list later) gets it back on load.
+		pdm.securePlayerData.unlockedCharacters.Remove(2);
+		pdm.playerData.settingBGM = false;
+		pdm.setMiscMetaDataFlag("progressPanelBadge", false);
+		pdm.selectCharacter(GameElement.BLUE, 17);
+
+		string disk = Uri.UnescapeDataString(File.ReadAllText(Path.Combine(saveDir, "playerprefs.txt")));
+		Assert.Contains("<selectedCharacterBlue>17</selectedCharacterBlue>", disk);
+		foreach (string plain in new[] { "98765", "4321", "coins", "highscore", "dobu.goldenpass", "unlockedCharacters" }) {
+			Assert.DoesNotContain(plain, disk);
+		}
+
 		restart();
 		pdm = PlayerDataManager.Instance;
-		Assert.Equal(42, pdm.securePlayerData.coins);
-		Assert.Equal(1234, pdm.securePlayerData.highscore);
-		Assert.True(pdm.getMiscMetaDataFlag("seen"));
-		Assert.Contains("label Coins: \"42\"", screen());
+		Assert.Equal(98765, pdm.securePlayerData.coins);
+		Assert.Equal(4321, pdm.securePlayerData.highscore);
+		Assert.True(pdm.securePlayerData.freeChestClaimed);
+		Assert.True(pdm.isGameShopItemOwned("dobu.goldenpass"));
+		pdm.securePlayerData.unlockedCharacters.Sort();
+		Assert.Equal(new[] { 1, 2, 3, 17 }, pdm.securePlayerData.unlockedCharacters);
+		Assert.False(pdm.playerData.settingBGM);
+		Assert.True(pdm.getMiscMetaDataFlag("progressPanelBadge"));
+		Assert.Equal(17, pdm.getSelectedCharacter(GameElement.BLUE));
+		Assert.Contains("label Coins: \"98765\"", screen());
 
 		DataManager.Save("stats", new GameStats { score = 77 });
 		Assert.Equal(77, DataManager.Load<GameStats>("stats").score);

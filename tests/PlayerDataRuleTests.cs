@@ -1,11 +1,9 @@
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
 /// The rules of the save data: unlocking heroes, revive levels, when chests and ads are due, the
-/// selected heroes, and the save itself (plain and encrypted parts) across a restart.
+/// selected heroes, and the secure data's encryption.
 /// </summary>
 public class PlayerDataRuleTests : GameTest
 {
@@ -145,42 +143,6 @@ public class PlayerDataRuleTests : GameTest
 		Assert.Equal(3, pdm.getSelectedCharacter(GameElement.BLUE));
 		pdm.playerData.selectedCharacterGreen = 9;
 		Assert.Equal(2, pdm.getSelectedCharacter(GameElement.GREEN));
-	}
-
-	[Fact]
-	public void progress_survives_a_restart_and_the_secure_part_is_encrypted_on_disk()
-	{
-		boot();
-		PlayerDataManager pdm = PlayerDataManager.Instance;
-		pdm.securePlayerData.coins = 98765;
-		pdm.securePlayerData.highscore = 4321;
-		pdm.securePlayerData.freeChestClaimed = true;
-		pdm.addGameShopItem("dobu.goldenpass");
-		Assert.Equal(0, pdm.unlockCharacter(17, GameElement.BLUE, true));
-		// A save without a starter (one added to the list later) gets it back on load.
-		pdm.securePlayerData.unlockedCharacters.Remove(2);
-		pdm.playerData.settingBGM = false;
-		pdm.setMiscMetaDataFlag("progressPanelBadge", false);
-		pdm.selectCharacter(GameElement.BLUE, 17);
-
-		string disk = Uri.UnescapeDataString(File.ReadAllText(Path.Combine(saveDir, "playerprefs.txt")));
-		Assert.Contains("<selectedCharacterBlue>17</selectedCharacterBlue>", disk);
-		foreach (string plain in new[] { "98765", "4321", "coins", "highscore", "dobu.goldenpass", "unlockedCharacters" }) {
-			Assert.DoesNotContain(plain, disk);
-		}
-
-		restart();
-		pdm = PlayerDataManager.Instance;
-		Assert.Equal(98765, pdm.securePlayerData.coins);
-		Assert.Equal(4321, pdm.securePlayerData.highscore);
-		Assert.True(pdm.securePlayerData.freeChestClaimed);
-		Assert.True(pdm.isGameShopItemOwned("dobu.goldenpass"));
-		pdm.securePlayerData.unlockedCharacters.Sort();
-		Assert.Equal(new[] { 1, 2, 3, 17 }, pdm.securePlayerData.unlockedCharacters);
-		Assert.False(pdm.playerData.settingBGM);
-		Assert.True(pdm.getMiscMetaDataFlag("progressPanelBadge"));
-		Assert.Equal(17, pdm.getSelectedCharacter(GameElement.BLUE));
-		Assert.Contains("label Coins: \"98765\"", screen());
 	}
 
 	[Fact]
