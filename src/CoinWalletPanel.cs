@@ -13,6 +13,7 @@ public class CoinWalletPanel : MonoBehaviour {
 	public Transform overlayCanvas;
 
 	private Tweener punchTweener;
+	private int shownCoins;
 
 	private static CoinWalletPanel instance = null;
 
@@ -30,11 +31,17 @@ public class CoinWalletPanel : MonoBehaviour {
 		updateLabel(false);
 	}
 
+	void Update() {
+		// A coin unlock spends without calling updateLabel; credits refresh through it, on their own timing.
+		if(PlayerDataManager.Instance.securePlayerData.coins < shownCoins) updateLabel(false);
+	}
+
 	/// <summary>
 	/// isAnimate adds a bump and the wallet sound.
 	/// </summary>
 	public void updateLabel(bool isAnimate) {
-		coinLabel.text = PlayerDataManager.Instance.securePlayerData.coins.ToString();
+		shownCoins = PlayerDataManager.Instance.securePlayerData.coins;
+		coinLabel.text = shownCoins.ToString();
 
 		if(isAnimate) {
 			if(punchTweener != null) punchTweener.Complete();

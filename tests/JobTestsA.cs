@@ -339,7 +339,7 @@ public class JobTestsA : GameTest
 	public void J10_character_select_buys_with_coins_and_equips()
 	{
 		boot();
-		pdm.securePlayerData.coins = 200;
+		gm.creditCoins(200);
 		run("click SelectRed", "wait 1");
 		Assert.Contains("button Char9", screen());
 		Assert.Contains("label Char9Label: \"150\"", screen());
@@ -349,6 +349,7 @@ public class JobTestsA : GameTest
 		Assert.True(pdm.isCharacterUnlocked(9));
 		Assert.Equal(50, pdm.securePlayerData.coins);
 		Assert.Contains("label Char9Label: \"USE\"", screen());
+		Assert.Contains("label Coins: \"50\"", screen());
 
 		run("click Char4", "click Yes");
 		Assert.Contains("label Body: \"Not enough coins.\"", screen());
@@ -359,6 +360,7 @@ public class JobTestsA : GameTest
 		run("click Char9", "click CloseCharacterSelect", "wait 1");
 		Assert.Equal(9, pdm.getSelectedCharacter(GameElement.RED));
 		Assert.Contains("sprite HeroRed (hero_red_torvik", screen());
+		Assert.Contains("label Coins: \"50\"", screen());
 		restart();
 		Assert.Equal(9, pdm.getSelectedCharacter(GameElement.RED));
 		Assert.Equal(50, pdm.securePlayerData.coins);
