@@ -173,31 +173,19 @@ public class JobTestsB : GameTest
 	public void J20_app_wall_lists_titles_in_order_and_opens_links()
 	{
 		boot();
-		GameObject wallObj = new GameObject("AppWall");
-		wallObj.AddComponent<RectTransform>();
-		PalantirAppWall wall = wallObj.AddComponent<PalantirAppWall>();
-		wall.bannerRectTransform = new GameObject("Banner").AddComponent<RectTransform>();
-		wall.bannerRectTransform.SetParent(wallObj.transform, false);
-		wall.dimmer = new GameObject("WallDimmer").AddComponent<Image>();
-		wall.dimmer.transform.SetParent(wallObj.transform, false);
-		wall.headerText = new GameObject("Header").AddComponent<Text>();
-		GameObject content = new GameObject("Content");
-		content.transform.SetParent(wall.bannerRectTransform, false);
-		wall.contentVerticalLayoutGroup = content.AddComponent<VerticalLayoutGroup>();
-		wall.contentContentSizeFitter = content.AddComponent<ContentSizeFitter>();
-		wall.badgeNew = SceneBuilder.sprite("badge_new");
-		wall.badgeHot = SceneBuilder.sprite("badge_hot");
-
+		PalantirAppWall wall = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("PalantirAppWall"))).GetComponent<PalantirAppWall>();
+		Transform content = wall.contentVerticalLayoutGroup.transform;
 		wall.loadData(Palantir.Instance.titles);
 		wall.show();
 		run("wait 1");
 		Assert.Equal("More Games", wall.headerText.text);
-		string[] nodes = Enumerable.Range(0, content.transform.childCount).Select(i => content.transform.GetChild(i).name).ToArray();
+		string[] nodes = Enumerable.Range(0, content.childCount).Select(i => content.GetChild(i).name).ToArray();
 		Assert.Equal(new[] { "node_title_lantern", "node_title_pebble", "node_title_moss" }, nodes);
-		PalantirAppWallNode lantern = content.transform.GetChild(0).GetComponent<PalantirAppWallNode>();
+		Assert.Contains("button node_title_lantern", screen());
+		PalantirAppWallNode lantern = content.GetChild(0).GetComponent<PalantirAppWallNode>();
 		Assert.Equal("Lantern Lagoon", lantern.appTitle.text);
 		Assert.Same(wall.badgeHot, lantern.badgeIcon.sprite);
-		Assert.False(content.transform.GetChild(2).GetComponent<PalantirAppWallNode>().badgeContainer.gameObject.activeSelf);
+		Assert.False(content.GetChild(2).GetComponent<PalantirAppWallNode>().badgeContainer.gameObject.activeSelf);
 		Assert.InRange(wall.bannerRectTransform.anchoredPosition.y, -1f, 1f);
 		Assert.True(wall.dimmer.gameObject.activeSelf);
 		Assert.Contains("open url: https://play.google.com/store/apps/details?id=com.example.pebblepilot", run("click node_title_pebble"));

@@ -65,6 +65,7 @@ public static class Prefabs
 		Resources.Register("Prefabs/ParticleEffects/Skills/Wall", wall);
 
 		appWallNode();
+		appWall();
 		interstitial();
 
 		dialog("DialogSingle", "OK");
@@ -160,6 +161,25 @@ public static class Prefabs
 		node.badgeIcon = ui("BadgeIcon", node.badgeContainer).AddComponent<Image>();
 		g.AddComponent<Button>().onClick.AddListener(node.OnClick);
 		Resources.Register("PalantirAppWallNode", g);
+	}
+
+	static void appWall()
+	{
+		GameObject g = ui("PalantirAppWall", null);
+		PalantirAppWall wall = g.AddComponent<PalantirAppWall>();
+		GameObject dimmer = ui("WallDimmer", g.transform);
+		wall.dimmer = dimmer.AddComponent<Image>();
+		wall.dimmer.color = new Color(0f, 0f, 0f, 0f);
+		dimmer.SetActive(false);
+		// The banner rests where show() lands it; its entries are placed while it is there.
+		wall.bannerRectTransform = (RectTransform)ui("WallBanner", g.transform).transform;
+		wall.headerText = SceneBuilder.text("Header", wall.bannerRectTransform, "");
+		GameObject content = ui("Content", wall.bannerRectTransform);
+		wall.contentVerticalLayoutGroup = content.AddComponent<VerticalLayoutGroup>();
+		wall.contentContentSizeFitter = content.AddComponent<ContentSizeFitter>();
+		wall.badgeNew = SceneBuilder.sprite("badge_new");
+		wall.badgeHot = SceneBuilder.sprite("badge_hot");
+		Resources.Register("PalantirAppWall", g);
 	}
 
 	static void interstitial()
