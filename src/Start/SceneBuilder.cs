@@ -141,15 +141,24 @@ public static class SceneBuilder
 		GameObject canvasObj = ui("Canvas", r);
 		canvasObj.tag = "Content Root";
 		Transform canvas = canvasObj.transform;
+		((RectTransform)canvas).sizeDelta = new Vector2(Screen.width, Screen.height);
 		gm.mainUiCanvas = canvasObj.AddComponent<CanvasGroup>();
 
 		// Game HUD (MenuStateGame shows it during a round).
 		GameObject hud = ui("GameHUD", canvas);
+		RectTransform hudRect = (RectTransform)hud.transform;
+		hudRect.anchorMin = Vector2.zero;
+		hudRect.anchorMax = new Vector2(1f, 1f);
+		hudRect.sizeDelta = Vector2.zero;
 		MenuStateGame gameState = hud.AddComponent<MenuStateGame>();
 		gameState.gameStageTransform = stage.transform;
+		// The combo panel hangs from the left edge; hideComboLabel slides it out to x -468, its width.
 		GameObject combo = ui("ComboPanel", hud.transform);
 		gm.comboPanel = combo.AddComponent<CanvasGroup>();
-		((RectTransform)combo.transform).anchoredPosition = new Vector2(-468f, 0f);
+		RectTransform comboRect = (RectTransform)combo.transform;
+		comboRect.anchorMin = comboRect.anchorMax = comboRect.pivot = new Vector2(0f, 0.5f);
+		comboRect.sizeDelta = new Vector2(468f, 100f);
+		comboRect.anchoredPosition = new Vector2(-468f, 0f);
 		gm.comboLabel = ui("Combo", combo.transform).AddComponent<TextMeshProUGUI>();
 		gm.enemyCounterLabel = ui("EnemyCounter", hud.transform).AddComponent<TextMeshProUGUI>();
 		GameObject revive = ui("RevivePanel", hud.transform);

@@ -13,7 +13,7 @@ namespace TMPro
 		public float fontSize { get => m_fontSize; set => m_fontSize = value; }
 		public float alpha { get => color.a; set { var c = color; c.a = value; color = c; } }
 
-		internal override string screenLine() => enabled && color.a > 0f ? $"label {gameObject.name}: \"{m_text}\"" : null;
+		internal override string screenLine() => enabled && color.a > 0f ? $"label {gameObject.name}: \"{m_text}\"{opacity}" : null;
 	}
 
 	public class TextMeshPro : TMP_Text

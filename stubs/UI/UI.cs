@@ -13,6 +13,9 @@ namespace UnityEngine.UI
 		[SerializeField] Color m_Color = new Color(1f, 1f, 1f, 1f);
 		public virtual Color color { get => m_Color; set => m_Color = value; }
 		public RectTransform rectTransform => transform as RectTransform;
+
+		// How a partly transparent graphic shows on the text screen, e.g. " 60%".
+		internal string opacity => color.a < 1f ? $" {Math.Round(color.a * 100f)}%" : "";
 	}
 
 	public abstract class MaskableGraphic : Graphic
@@ -24,7 +27,7 @@ namespace UnityEngine.UI
 		[SerializeField] Sprite m_Sprite;
 		public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
 
-		internal override string screenLine() => enabled && m_Sprite != null && color.a > 0f ? $"image {gameObject.name} ({m_Sprite.name})" : null;
+		internal override string screenLine() => enabled && m_Sprite != null && color.a > 0f ? $"image {gameObject.name} ({m_Sprite.name}){opacity}" : null;
 	}
 
 	public class RawImage : MaskableGraphic
@@ -40,7 +43,7 @@ namespace UnityEngine.UI
 		public virtual string text { get => m_Text; set => m_Text = value ?? ""; }
 		public Font font { get => m_Font; set => m_Font = value; }
 
-		internal override string screenLine() => enabled && color.a > 0f ? $"label {gameObject.name}: \"{m_Text}\"" : null;
+		internal override string screenLine() => enabled && color.a > 0f ? $"label {gameObject.name}: \"{m_Text}\"{opacity}" : null;
 	}
 
 	public class Selectable : UIBehaviour

@@ -1,5 +1,5 @@
-// Stand-in for Unity's audio (UnityEngine): AudioSource keeps its play state on simulated unscaled time and prints what it
-// plays; AudioClip carries name and length (no samples are kept); AudioListener marks where sound is heard.
+// Stand-in for Unity's audio (UnityEngine): AudioSource keeps its play state on simulated unscaled time and prints what it plays and stops;
+// AudioClip carries name and length (no samples are kept); AudioListener marks where sound is heard.
 using System;
 
 namespace UnityEngine
@@ -42,7 +42,11 @@ namespace UnityEngine
 		}
 
 		public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { if (canPlay(clip)) say(clip); }
-		public void Stop() { playing = false; paused = false; }
+		public void Stop()
+		{
+			if (isPlaying) Console.WriteLine($"audio: stop {clip.name} ({gameObject.name})");
+			playing = false; paused = false;
+		}
 		public void Pause() { if (isPlaying) paused = true; }
 
 		bool canPlay(AudioClip c)

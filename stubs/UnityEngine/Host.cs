@@ -1,6 +1,7 @@
 // Stand-in for the Unity player loop and the device (UnityEngine): the frame loop at a fixed 1/60 s of simulated time,
 // world reset, prefabs and scene loading, and the console host that reads typed input commands and prints the screen as text.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -96,7 +97,8 @@ namespace UnityEngine
 
 		static void click(string name)
 		{
-			var g = World.gameObjects.LastOrDefault(x => x.inScene && x.activeInHierarchy && x.name == name
+			var shown = shownObjects();
+			var g = World.gameObjects.LastOrDefault(x => shown.Contains(x) && x.name == name
 				&& (x.GetComponent<Button>() != null || x.GetComponent<Toggle>() != null));
 			var button = g?.GetComponent<Button>(); var toggle = g?.GetComponent<Toggle>();
 			if (g == null) { Console.Out.WriteLine("no button " + name); return; }
@@ -127,20 +129,42 @@ namespace UnityEngine
 			Frame();
 		}
 
-		// The text screen: every active scene object in hierarchy order (roots in creation order), each component's line.
+		// The text screen: every shown object in hierarchy order (roots in creation order), each component's line.
 		static void screen()
 		{
-			void walk(GameObject g) {
-				// A fully faded canvas group shows nothing of its subtree.
-				if (!g.activeSelf || g.GetComponent<CanvasGroup>() is CanvasGroup cg && cg.alpha <= 0f) return;
+			foreach (var g in shownObjects())
 				foreach (var c in g.components.ToArray()) {
 					if (c.destroyed || c is Behaviour b && !b.enabled) continue;
 					var line = c.screenLine();
 					if (line != null) Console.Out.WriteLine(line);
 				}
+		}
+
+		// The active scene objects under no fully faded canvas group, less the UI elements wholly outside the screen.
+		static HashSet<GameObject> shownObjects()
+		{
+			var shown = new HashSet<GameObject>();
+			void walk(GameObject g) {
+				if (!g.activeSelf || g.GetComponent<CanvasGroup>() is CanvasGroup cg && cg.alpha <= 0f) return;
+				if (!(g.transform is RectTransform rt) || onScreen(rt)) shown.Add(g);
 				foreach (var t in g.transform.children.ToArray()) walk(t.gameObject);
 			}
 			foreach (var root in World.gameObjects.Where(g => g.inScene && g.transform.parent == null).ToArray()) walk(root);
+			return shown;
+		}
+
+		// Whether the element's rect meets the screen, a screen-sized rect centred on its topmost RectTransform (canvas units are pixels).
+		static bool onScreen(RectTransform rt)
+		{
+			Transform top = rt;
+			while (top.parent is RectTransform p) top = p;
+			var r = rt.rect;
+			float x0 = float.MaxValue, x1 = float.MinValue, y0 = float.MaxValue, y1 = float.MinValue;
+			foreach (var corner in new[] { new Vector3(r.x, r.y, 0), new Vector3(r.x + r.width, r.y, 0), new Vector3(r.x, r.y + r.height, 0), new Vector3(r.x + r.width, r.y + r.height, 0) }) {
+				var c = top.InverseTransformPoint(rt.TransformPoint(corner));
+				x0 = Math.Min(x0, c.x); x1 = Math.Max(x1, c.x); y0 = Math.Min(y0, c.y); y1 = Math.Max(y1, c.y);
+			}
+			return x0 < Screen.width / 2f && x1 > -Screen.width / 2f && y0 < Screen.height / 2f && y1 > -Screen.height / 2f;
 		}
 	}
 }
