@@ -18,7 +18,7 @@ public class LocalizationManager : MonoBehaviour {
 	// Language keys in the order the language buttons list them; each also names its text file.
 	public string[] AppLanguages = { "English", "ChineseSimplified", "ChineseTraditional", "Korean", "Japanese", "German", "Spanish", "Russian", "French" };
 
-	// Latin and Cyrillic languages use the secondary font, see DialogBox.checkFont.
+	// DialogBox.checkFont gives German, Spanish, French and Russian the secondary font, the others the primary one.
 	public Font primaryFont;
 	public Font secondaryFont;
 

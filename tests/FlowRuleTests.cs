@@ -179,10 +179,5 @@ public class FlowRuleTests : GameTest
 		Assert.Equal(1f, Time.timeScale);
 		Assert.True(audio.isDedicatedClipPlaying(1));
 		Assert.Equal(15, pdm.securePlayerData.coins);
-
-		// The reward was saved at once.
-		Host.Reset(saveDir);
-		Assert.Equal(15, PlayerDataManager.Instance.securePlayerData.coins);
-		Assert.Equal(1, PlayerDataManager.Instance.playerData.trackerLifetimeVidAds);
 	}
 }

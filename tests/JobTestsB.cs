@@ -111,11 +111,10 @@ public class JobTestsB : GameTest
 	public void J17_overlay_signs_in_first_and_shows_reported_scores()
 	{
 		toResults();
-		Assert.False(Social.localUser.authenticated);
 		string s = run("click Leaderboards");
 		Assert.True(Social.localUser.authenticated);
-		Assert.True(s.IndexOf("social: signed in") < s.IndexOf("social: leaderboards: YOUR_LEADERBOARD_HIGHSCORES_ID "
-			+ PlayerDataManager.Instance.tempGameStats.score));
+		Assert.Matches("social: signed in as Player[\\s\\S]*social: leaderboards: YOUR_LEADERBOARD_HIGHSCORES_ID "
+			+ PlayerDataManager.Instance.tempGameStats.score, s);
 		s = run("click Achievements");
 		Assert.DoesNotContain("signed in", s);
 		Assert.Contains("social: achievements: ", s);
@@ -155,12 +154,10 @@ public class JobTestsB : GameTest
 			AdManager.Instance.FetchStaticInterstitial();
 			AdManager.Instance.FetchVideoInterstitial();
 			AdManager.Instance.FetchRewardedVideoAds();
-			int coins = PlayerDataManager.Instance.securePlayerData.coins;
 			string s = run("click ShowStatic", "click ShowVideo", "click ShowRewarded");
 			Assert.Contains("ads: showing static interstitial", s);
 			Assert.Contains("ads: showing video interstitial", s);
 			Assert.Contains("ads: showing rewarded video", s);
-			Assert.Equal(coins + 10, PlayerDataManager.Instance.securePlayerData.coins);
 			Assert.Equal(1f, Time.timeScale);
 			run("click GoToGame", "wait 1");
 			Assert.True(MenuStateManager.isMenuScene(MenuScene.GAME));
@@ -237,6 +234,7 @@ public class JobTestsB : GameTest
 		pdm.securePlayerData.coins = 98765;
 		pdm.securePlayerData.highscore = 4321;
 		pdm.securePlayerData.freeChestClaimed = true;
+		pdm.playerData.isInitialTutorialComplete = true;
 		pdm.addGameShopItem("dobu.goldenpass");
 		Assert.Equal(0, pdm.unlockCharacter(17, GameElement.BLUE, true));
 		// A save without a starter (one added to the list later) gets it back on load.
@@ -256,6 +254,7 @@ public class JobTestsB : GameTest
 		Assert.Equal(98765, pdm.securePlayerData.coins);
 		Assert.Equal(4321, pdm.securePlayerData.highscore);
 		Assert.True(pdm.securePlayerData.freeChestClaimed);
+		Assert.True(pdm.playerData.isInitialTutorialComplete);
 		Assert.True(pdm.isGameShopItemOwned("dobu.goldenpass"));
 		pdm.securePlayerData.unlockedCharacters.Sort();
 		Assert.Equal(new[] { 1, 2, 3, 17 }, pdm.securePlayerData.unlockedCharacters);

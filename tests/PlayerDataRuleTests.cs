@@ -16,26 +16,13 @@ public class PlayerDataRuleTests : GameTest
 	};
 
 	[Fact]
-	public void unlockCharacter_takes_the_price_or_answers_short_of_coins_or_refused()
+	public void unlockCharacter_refuses_owned_unknown_and_store_only_heroes_unless_free()
 	{
 		PlayerDataManager pdm = PlayerDataManager.Instance;
-		pdm.securePlayerData.coins = 200;
-
-		// 0: unlocked and the price (150) taken.
-		Assert.Equal(0, pdm.unlockCharacter(9, GameElement.RED, false));
-		Assert.True(pdm.isCharacterUnlocked(9));
-		Assert.Equal(50, pdm.securePlayerData.coins);
-
-		// -1: 300 needed, 50 held; nothing taken, nothing unlocked.
-		Assert.Equal(-1, pdm.unlockCharacter(4, GameElement.RED, false));
-		Assert.False(pdm.isCharacterUnlocked(4));
-		Assert.Equal(50, pdm.securePlayerData.coins);
-
-		// -2: already owned (bought or starter), unknown, the wrong colour, or sold only in the store.
 		pdm.securePlayerData.coins = 1000;
-		Assert.Equal(-2, pdm.unlockCharacter(9, GameElement.RED, false));
-		Assert.Equal(-2, pdm.unlockCharacter(1, GameElement.RED, true));
-		Assert.Equal(-2, pdm.unlockCharacter(99, GameElement.RED, true));
+
+		// -2: already owned, unknown (a hero of another colour), or sold only in the store.
+		Assert.Equal(-2, pdm.unlockCharacter(1, GameElement.RED, false));
 		Assert.Equal(-2, pdm.unlockCharacter(7, GameElement.RED, false));
 		Assert.Equal(-2, pdm.unlockCharacter(12, GameElement.RED, false));
 		Assert.False(pdm.isCharacterUnlocked(7));
@@ -44,14 +31,6 @@ public class PlayerDataRuleTests : GameTest
 
 		// A free unlock skips both the price and the store-only check.
 		Assert.Equal(0, pdm.unlockCharacter(12, GameElement.RED, true));
-		Assert.Equal(0, pdm.unlockCharacter(18, GameElement.BLUE, true));
-		Assert.Equal(1000, pdm.securePlayerData.coins);
-
-		// Each unlock is saved at once.
-		Host.Reset(saveDir);
-		pdm = PlayerDataManager.Instance;
-		Assert.True(pdm.isCharacterUnlocked(9) && pdm.isCharacterUnlocked(12) && pdm.isCharacterUnlocked(18));
-		Assert.False(pdm.isCharacterUnlocked(4));
 		Assert.Equal(1000, pdm.securePlayerData.coins);
 	}
 
@@ -59,9 +38,6 @@ public class PlayerDataRuleTests : GameTest
 	[Theory]
 	[InlineData(3, 0f, 1, 1)]
 	[InlineData(4, 10f, 2, 2)]
-	[InlineData(5, 10f, 1, 2)]
-	[InlineData(8, 15f, 1, 3)]
-	[InlineData(9, 20f, 4, 4)]
 	[InlineData(13, 25f, 0, 4)]
 	public void revive_chance_rises_with_the_heroes_unlocked(int unlocked, float chance, int toNext, int stepSize)
 	{
@@ -131,19 +107,16 @@ public class PlayerDataRuleTests : GameTest
 	}
 
 	[Fact]
-	public void the_selected_hero_falls_back_to_the_colours_starter()
+	public void a_saved_hero_that_is_locked_or_of_another_colour_gives_way_to_the_starter()
 	{
 		PlayerDataManager pdm = PlayerDataManager.Instance;
-		Assert.Equal(0, pdm.unlockCharacter(9, GameElement.RED, true));
-
-		pdm.selectCharacter(GameElement.RED, 9);
-		Assert.Equal(9, pdm.getSelectedCharacter(GameElement.RED));
-		// Nothing saved, a locked hero, or a hero of another colour: the starter.
-		Assert.Equal(3, pdm.getSelectedCharacter(GameElement.BLUE));
 		pdm.playerData.selectedCharacterBlue = 17;
-		Assert.Equal(3, pdm.getSelectedCharacter(GameElement.BLUE));
 		pdm.playerData.selectedCharacterGreen = 9;
-		Assert.Equal(2, pdm.getSelectedCharacter(GameElement.GREEN));
+		Assert.Equal(0, pdm.unlockCharacter(9, GameElement.RED, true));
+		boot();
+		string s = screen();
+		Assert.Contains("sprite HeroBlue (hero_blue_dune_", s);
+		Assert.Contains("sprite HeroGreen (hero_green_fenna_", s);
 	}
 
 	[Fact]

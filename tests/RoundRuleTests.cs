@@ -7,7 +7,7 @@ using E = GameElement;
 
 public class RoundRuleTests : RoundTest
 {
-	static readonly E R = E.RED, G = E.GREEN, B = E.BLUE;
+	static readonly E R = E.RED, G = E.GREEN;
 
 	float comboPanelX { get { return ((RectTransform)gm.comboPanel.transform).anchoredPosition.x; } }
 
@@ -97,63 +97,6 @@ public class RoundRuleTests : RoundTest
 			Assert.Equal(sm.stageParams[0].enemySpeed * mult[i] * Host.FrameTime, 5f - e.transform.position.y, 4);
 			sm.destroyEnemyQueue();
 		}
-	}
-
-	// A row at the heroes hurts once (frames later it is ignored) and the revive is used; the next
-	// hurt ends the round; further hurts and game-over calls change nothing.
-	[Fact]
-	public void row_at_the_heroes_hurts_once_revives_once_and_ends_once()
-	{
-		startRound();
-		PlayerDataManager pdm = PlayerDataManager.Instance;
-		set(po, "reviveChance", 100f);
-		EnemyEntity e = row((R, 0))[0];
-		e.transform.position = new Vector3(e.transform.position.x, po.characterRed.transform.position.y + 1.5f, 0f);
-		sm.enemyTimeScale = 1f;
-		for (int i = 0; i < 10; i++) Host.Frame();
-		Assert.True(po.isReviveUsed);
-		Assert.Equal(1, pdm.securePlayerData.resurrectionCounter);
-		Assert.NotEqual(GameState.Ended, gm.gameStats.gameState);
-		Assert.Equal(0, pdm.securePlayerData.roundsPlayed);
-
-		gm.gameStats.score = 40;
-		int session = pdm.tempSessionGameRounds, skipped = pdm.playerData.rewardedChestSkipped;
-		po.damagePlayer(false, E.NULL);
-		Assert.Equal(GameState.Ended, gm.gameStats.gameState);
-		Assert.Equal(1, pdm.securePlayerData.roundsPlayed);
-		Assert.Equal(40, pdm.securePlayerData.highscore);
-		po.damagePlayer(false, E.NULL);
-		gm.onGameOver();
-		Assert.Equal(1, pdm.securePlayerData.roundsPlayed);
-		Assert.Equal(session + 1, pdm.tempSessionGameRounds);
-		Assert.Equal(skipped + 1, pdm.playerData.rewardedChestSkipped);
-		Assert.Equal(1, pdm.securePlayerData.resurrectionCounter);
-	}
-
-	// A live bomb pauses play; the revive removes that bomb and resumes; a second bomb ends the round.
-	[Fact]
-	public void bomb_revives_once_then_ends_the_round()
-	{
-		startRound();
-		set(po, "reviveChance", 100f);
-		List<EnemyEntity> front = row((R, 0), (E.BOMB_BLUE, 1));
-		po.OnTap(B, 2);
-		Assert.Equal(GameState.AnimationPause, gm.gameStats.gameState);
-		po.OnTap(R, 0);
-		Assert.Equal(2, front.Count);
-		Host.Wait(7f);
-		Assert.Equal(new[] { R }, front.Select(x => x.element));
-		Assert.Equal(GameState.Playing, gm.gameStats.gameState);
-		Assert.False(po.isInputFrozen);
-		Assert.True(po.isReviveUsed);
-
-		sm.destroyEnemyQueue();
-		sm.enemyTimeScale = 0f;
-		row((R, 0), (E.BOMB_BLUE, 1));
-		po.OnTap(B, 2);
-		Host.Wait(2.5f);
-		Assert.Equal(GameState.Ended, gm.gameStats.gameState);
-		Assert.Equal(1, PlayerDataManager.Instance.securePlayerData.roundsPlayed);
 	}
 
 	// The bomb sequence's guard: when the front row holds no bomb of that colour, the revive

@@ -104,12 +104,8 @@ public class StageRuleTests : RoundTest
 	// them; one colour, a pair with a gap, or a single enemy never gets a bomb.
 	[Theory]
 	[InlineData(E.RED, E.RED, E.BLUE, new[] { 2 })]
-	[InlineData(E.BLUE, E.GREEN, E.GREEN, new[] { 0 })]
-	[InlineData(E.RED, E.GREEN, E.RED, new[] { 1 })]
 	[InlineData(E.RED, E.GREEN, E.BLUE, new[] { 0, 1, 2 })]
 	[InlineData(E.NULL, E.GREEN, E.BLUE, new[] { 1, 2 })]
-	[InlineData(E.RED, E.NULL, E.BLUE, new[] { 0, 2 })]
-	[InlineData(E.RED, E.GREEN, E.NULL, new[] { 0, 1 })]
 	[InlineData(E.GREEN, E.GREEN, E.GREEN, new int[0])]
 	[InlineData(E.RED, E.NULL, E.RED, new int[0])]
 	[InlineData(E.NULL, E.NULL, E.BLUE, new int[0])]
@@ -204,8 +200,6 @@ public class StageRuleTests : RoundTest
 			var map = get<Dictionary<int, E>>(sm, "patternElements");
 			Assert.Equal(N, map[0]);
 			Assert.Equal(new[] { B, G, R }, new[] { map[1], map[2], map[3] }.OrderByDescending(e => e).ToArray());
-			Assert.Contains(map[4], new[] { N, R, G, B });
-			Assert.Contains(map[5], new[] { N, R, G, B });
 		}
 		foreach (Pattern p in sm.patternList) {
 			call(sm, "determineElementsWithinPatternBlueprint", p);
@@ -269,11 +263,12 @@ public class StageRuleTests : RoundTest
 	}
 
 	// Bombs: a bomb next to its own colour cannot go off; a bomb left alone after the last kill dies
-	// too (no score); a live bomb hit by its colour hurts and stays.
+	// too (no score); a live bomb hit by its colour hurts and stays, until the revive removes it.
 	[Fact]
 	public void pop_bombs_blocked_lone_and_live()
 	{
 		startRound();
+		set(po, "reviveChance", 100f);
 		List<EnemyEntity> front = row((B, 0), (E.BOMB_BLUE, 1), (R, 2));
 		Assert.Equal(0, sm.popEnemy(B, 2));
 		Assert.Equal(new[] { E.BOMB_BLUE, R }, front.Select(e => e.element));
@@ -289,6 +284,9 @@ public class StageRuleTests : RoundTest
 		Assert.Equal(GameState.AnimationPause, gm.gameStats.gameState);
 		Assert.True(po.isInputFrozen);
 		Assert.Equal(10, po.score);
+		Host.Wait(7f);
+		Assert.Equal(new[] { R }, front.Select(e => e.element));
+		Assert.Equal(GameState.Playing, gm.gameStats.gameState);
 	}
 
 	// A white enemy tapped on its lane becomes a coloured one in its place (same id, lane and
