@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Purchasing
 {
-	public enum ProductType { Consumable, NonConsumable, Subscription }
+	public enum ProductType { NonConsumable = 1 }
 
 	public static class Store
 	{

@@ -10,9 +10,6 @@ namespace UnityEngine.SocialPlatforms
 	public interface ILocalUser
 	{
 		bool authenticated { get; }
-		string userName { get; }
-		string id { get; }
-		void Authenticate(Action<bool> callback);
 		void Authenticate(Action<bool, string> callback);
 	}
 }
@@ -25,8 +22,6 @@ namespace UnityEngine
 		{
 			public bool authenticated { get; private set; }
 			public string userName { get { return authenticated ? "Player" : ""; } }
-			public string id { get { return authenticated ? "local-player-1" : "0"; } }
-			public void Authenticate(Action<bool> callback) { Authenticate((ok, msg) => callback?.Invoke(ok)); }
 			public void Authenticate(Action<bool, string> callback)
 			{
 				authenticated = true;

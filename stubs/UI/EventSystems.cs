@@ -22,7 +22,6 @@ namespace UnityEngine.EventSystems
 		GameObject selected;
 		public GameObject currentSelectedGameObject => selected;
 
-		public void SetSelectedGameObject(GameObject selected) { this.selected = selected; }
 		public void SetSelectedGameObject(GameObject selected, BaseEventData pointer) { this.selected = selected; }
 
 		public bool IsPointerOverGameObject() => IsPointerOverGameObject(-1);
@@ -53,15 +52,11 @@ namespace UnityEngine.EventSystems
 
 	public class PointerEventData : BaseEventData
 	{
-		public enum InputButton { Left, Right, Middle }
-
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
-		public int pointerId { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 delta { get; set; }
 		public Vector2 pressPosition { get; set; }
-		public InputButton button { get; set; }
 	}
 
 	public interface IEventSystemHandler { }

@@ -32,7 +32,6 @@ namespace UnityEngine.Events
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) { calls = Delegate.Combine(calls, call); }
-		public void RemoveListener(UnityAction call) { calls = Delegate.Remove(calls, call); }
 		public void Invoke() { ((UnityAction)calls)?.Invoke(); }
 	}
 
@@ -40,7 +39,6 @@ namespace UnityEngine.Events
 	public class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) { calls = Delegate.Combine(calls, call); }
-		public void RemoveListener(UnityAction<T0> call) { calls = Delegate.Remove(calls, call); }
 		public void Invoke(T0 arg0) { ((UnityAction<T0>)calls)?.Invoke(arg0); }
 	}
 }

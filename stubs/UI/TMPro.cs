@@ -11,7 +11,6 @@ namespace TMPro
 		[SerializeField] protected float m_fontSize = 36f;
 		public virtual string text { get => m_text; set => m_text = value ?? ""; }
 		public float fontSize { get => m_fontSize; set => m_fontSize = value; }
-		public float alpha { get => color.a; set { var c = color; c.a = value; color = c; } }
 
 		internal override string screenLine() => enabled && color.a > 0f ? $"label {gameObject.name}: \"{m_text}\"{opacity}" : null;
 	}

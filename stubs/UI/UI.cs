@@ -158,10 +158,6 @@ namespace UnityEngine.UI
 	{
 	}
 
-	public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
-	{
-	}
-
 	public class ContentSizeFitter : UIBehaviour
 	{
 	}

@@ -36,7 +36,6 @@ namespace UnityEngine
 
 		public void SetBool(string name, bool value) => parameters[name] = value;
 		public void SetFloat(string name, float value) => parameters[name] = value;
-		public float GetFloat(string name) => parameters.TryGetValue(name, out object v) && v is float f ? f : 0f;
 
 		// Any other trigger leaves the current trigger's state (OnStateExit); a trigger with behaviours is consumed by its
 		// transition at once and enters its state again (OnStateEnter), even when already there. Other triggers stay set.
@@ -75,7 +74,6 @@ namespace UnityEngine
 	public class ParticleSystem : Component
 	{
 		[NonSerialized] bool playing;
-		public bool isPlaying => playing;
 
 		public void Play(bool withChildren = true) { foreach (var p in systems(withChildren)) p.playing = true; }
 		public void Stop(bool withChildren = true) { foreach (var p in systems(withChildren)) p.playing = false; }

@@ -1,5 +1,5 @@
-// Stand-in for Unity's core object model (UnityEngine): Object with Unity's null semantics, GameObject, Component, Behaviour,
-// MonoBehaviour (messages found by reflection, coroutines, Invoke, SendMessage), Instantiate/Destroy, tags, editor attributes.
+// Stand-in for Unity's core object model (UnityEngine): Object with Unity's null semantics, GameObject (SendMessage), Component,
+// Behaviour, MonoBehaviour (messages found by reflection, coroutines, Invoke), Instantiate/Destroy, tags, editor attributes.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -34,19 +34,15 @@ namespace UnityEngine
 			return ReferenceEquals(x, y);
 		}
 		public static bool operator !=(Object x, Object y) => !(x == y);
-		public static implicit operator bool(Object o) => o != null;
 
-		public static Object Instantiate(Object original) => World.instantiate(original, null, true);
-		public static Object Instantiate(Object original, Transform parent) => World.instantiate(original, parent, false);
-		public static T Instantiate<T>(T original) where T : Object => (T)World.instantiate(original, null, true);
-		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)World.instantiate(original, parent, false);
+		public static Object Instantiate(Object original) => World.instantiate(original);
+		public static T Instantiate<T>(T original) where T : Object => (T)World.instantiate(original);
 
 		public static void Destroy(Object obj) => Destroy(obj, 0f);
 		public static void Destroy(Object obj, float t) { if (obj != null) World.pendingDestroys.Add((obj, Time.timeD + t)); }
 		public static void DontDestroyOnLoad(Object target) { } // nothing here ever unloads a scene
 
 		public static Object FindObjectOfType(Type type) => World.liveComponents().FirstOrDefault(c => type.IsInstanceOfType(c) && c.gameObject.activeInHierarchy);
-		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
 
 		// A memberwise copy with its own id (for assets such as sprites and textures).
 		internal Object copyAsset() { var o = (Object)MemberwiseClone(); o.id = ++nextId; o.destroyed = false; return o; }
@@ -65,7 +61,6 @@ namespace UnityEngine
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false) { }
-		public GameObject(string name, params Type[] components) : this(name, false) { foreach (var t in components) AddComponent(t); }
 		internal GameObject(string name, bool asset, bool rect = false)
 		{
 			this.name = name; this.asset = asset;
@@ -85,8 +80,6 @@ namespace UnityEngine
 			active = value;
 			World.sync(this);
 		}
-
-		public bool CompareTag(string tag) => this.tag == tag;
 
 		internal Component addRaw(Type type)
 		{
@@ -136,8 +129,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName, object value) => World.send(this, methodName, true, value, SendMessageOptions.RequireReceiver, false);
 		public void SendMessage(string methodName, SendMessageOptions options) => World.send(this, methodName, false, null, options, false);
 		public void SendMessage(string methodName, object value, SendMessageOptions options) => World.send(this, methodName, true, value, options, false);
-		public void BroadcastMessage(string methodName) => World.send(this, methodName, false, null, SendMessageOptions.RequireReceiver, true);
-		public void BroadcastMessage(string methodName, object parameter) => World.send(this, methodName, true, parameter, SendMessageOptions.RequireReceiver, true);
 		public void BroadcastMessage(string methodName, SendMessageOptions options) => World.send(this, methodName, false, null, options, true);
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) => World.send(this, methodName, true, parameter, options, true);
 	}
@@ -149,27 +140,14 @@ namespace UnityEngine
 
 		public GameObject gameObject => go;
 		public Transform transform => go.transform;
-		public string tag { get => go.tag; set => go.tag = value; }
-		public bool CompareTag(string tag) => go.tag == tag;
 
 		// One line for the console host's `screen` command, or null when this component shows nothing.
 		internal virtual string screenLine() => null;
 
-		public Component GetComponent(Type type) => go.GetComponent(type);
 		public T GetComponent<T>() => go.GetComponent<T>();
-		public T[] GetComponents<T>() => go.GetComponents<T>();
 		public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
-		public T GetComponentInChildren<T>(bool includeInactive) => go.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => go.GetComponentsInChildren<T>(includeInactive);
-		public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-
-		public void SendMessage(string methodName) => go.SendMessage(methodName);
-		public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
-		public void SendMessage(string methodName, SendMessageOptions options) => go.SendMessage(methodName, options);
-		public void SendMessage(string methodName, object value, SendMessageOptions options) => go.SendMessage(methodName, value, options);
-		public void BroadcastMessage(string methodName, SendMessageOptions options) => go.BroadcastMessage(methodName, options);
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) => go.BroadcastMessage(methodName, parameter, options);
 	}
 
 	public class Behaviour : Component
@@ -214,21 +192,17 @@ namespace UnityEngine
 		}
 
 		public void Invoke(string methodName, float time) => World.invokes.Add((this, methodName, Time.timeD + time));
-		public void CancelInvoke() => World.invokes.RemoveAll(i => i.owner == this);
-		public void CancelInvoke(string methodName) => World.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
 	}
 
 	// Editor attributes: they only annotate fields and classes (SerializeField also marks a field for Instantiate's copy).
 	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
 	[AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-	[AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
+	[AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : Attribute { public TextAreaAttribute(int minLines, int maxLines) { } }
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
 	public class RequireComponent : Attribute
 	{
 		public Type m_Type0, m_Type1;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
 	}
 }

@@ -58,8 +58,6 @@ namespace UnityEngine
 
 	public struct RaycastHit
 	{
-		public Vector3 point;
-		public float distance;
 		// Only a 3D collider could be hit, and there are none here.
 		public Transform transform => null;
 	}

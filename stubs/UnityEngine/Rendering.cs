@@ -152,7 +152,7 @@ namespace UnityEngine
 			new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0));
 	}
 
-	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+	public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
 	public class Texture : Object
 	{

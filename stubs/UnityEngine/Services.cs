@@ -13,7 +13,6 @@ namespace UnityEngine
 		internal static double timeD, unscaledD, levelLoadD;
 		public static float deltaTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
-		public static float time => (float)timeD;
 		public static float unscaledTime => (float)unscaledD;
 		public static float realtimeSinceStartup => (float)unscaledD;
 		public static float timeSinceLevelLoad => (float)(timeD - levelLoadD);
@@ -56,30 +55,28 @@ namespace UnityEngine
 				var p = line.Split('\t');
 				if (p.Length != 3) continue;
 				string key = Uri.UnescapeDataString(p[1]), v = Uri.UnescapeDataString(p[2]);
-				values[key] = p[0] == "i" ? int.Parse(v, CultureInfo.InvariantCulture) : p[0] == "f" ? float.Parse(v, CultureInfo.InvariantCulture) : (object)v;
+				values[key] = p[0] == "i" ? int.Parse(v, CultureInfo.InvariantCulture) : (object)v;
 			}
 		}
 
 		public static void Save()
 		{
 			Directory.CreateDirectory(Application.persistentDataPath);
-			File.WriteAllLines(file, values.Select(kv => (kv.Value is int ? "i" : kv.Value is float ? "f" : "s") + "\t" + Uri.EscapeDataString(kv.Key)
+			File.WriteAllLines(file, values.Select(kv => (kv.Value is int ? "i" : "s") + "\t" + Uri.EscapeDataString(kv.Key)
 				+ "\t" + Uri.EscapeDataString(Convert.ToString(kv.Value, CultureInfo.InvariantCulture))));
 		}
 
 		static void set(string key, object value) { values[key] = value; Save(); }
 		static T get<T>(string key, T defaultValue) => values.TryGetValue(key, out var v) && v is T t ? t : defaultValue;
 
-		public static void SetFloat(string key, float value) => set(key, value);
 		public static void SetString(string key, string value) => set(key, value ?? "");
-		public static float GetFloat(string key, float defaultValue = 0f) => get(key, defaultValue);
 		public static string GetString(string key, string defaultValue = "") => get(key, defaultValue);
 		public static bool HasKey(string key) => values.ContainsKey(key);
 		public static void DeleteKey(string key) { if (values.Remove(key)) Save(); }
 		public static void DeleteAll() { values.Clear(); Save(); }
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
+	public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
 
 	public static class Application
 	{

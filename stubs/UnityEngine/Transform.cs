@@ -13,10 +13,8 @@ namespace UnityEngine
 		public Vector3 localScale = Vector3.one;
 
 		public Transform parent { get => parentT; set => SetParent(value); }
-		public Transform root => parentT == null ? this : parentT.root;
 		public int childCount => children.Count;
 		public Transform GetChild(int index) => children[index];
-		public Transform Find(string n) { foreach (var c in children) if (c.name == n) return c; return null; }
 
 		public void SetSiblingIndex(int index)
 		{
@@ -63,7 +61,6 @@ namespace UnityEngine
 			get => parentT == null ? localRotation : parentT.rotation * localRotation;
 			set => localRotation = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value;
 		}
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
 		public Vector3 lossyScale => parentT == null ? localScale : Vector3.Scale(parentT.lossyScale, localScale);
 

@@ -180,7 +180,7 @@ namespace UnityEngine
 		}
 
 		// Instantiate: copies the hierarchy (or the asset), then wakes the clone as a live scene object.
-		internal static Object instantiate(Object original, Transform parent, bool worldSpace)
+		internal static Object instantiate(Object original)
 		{
 			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
 			var src = original is Component oc ? oc.gameObject : original as GameObject;
@@ -192,8 +192,7 @@ namespace UnityEngine
 			foreach (var pair in map.ToArray())
 				if (pair.Key is Component c && !(c is Transform)) copyFields(c, pair.Value, remap);
 			var t = clone.transform;
-			if (parent != null) t.SetParent(parent, false);
-			else if (worldSpace && src.transform.parent != null) {
+			if (src.transform.parent != null) {
 				t.position = src.transform.position; t.rotation = src.transform.rotation; t.localScale = src.transform.lossyScale;
 			}
 			foreach (var x in subtree(clone, false)) x.asset = false;
