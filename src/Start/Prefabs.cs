@@ -171,7 +171,7 @@ public static class Prefabs
 		wall.dimmer = dimmer.AddComponent<Image>();
 		wall.dimmer.color = new Color(0f, 0f, 0f, 0f);
 		dimmer.SetActive(false);
-		// The banner rests where show() lands it; its entries are placed while it is there.
+		// The banner rests where show() lands it, so the entries that loadData adds sit on it.
 		wall.bannerRectTransform = (RectTransform)ui("WallBanner", g.transform).transform;
 		wall.headerText = SceneBuilder.text("Header", wall.bannerRectTransform, "");
 		GameObject content = ui("Content", wall.bannerRectTransform);

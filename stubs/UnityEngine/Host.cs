@@ -97,7 +97,7 @@ namespace UnityEngine
 
 		static void click(string name)
 		{
-			var shown = shownObjects();
+			var shown = shownObjects().ToHashSet();
 			var g = World.gameObjects.LastOrDefault(x => shown.Contains(x) && x.name == name
 				&& (x.GetComponent<Button>() != null || x.GetComponent<Toggle>() != null));
 			var button = g?.GetComponent<Button>(); var toggle = g?.GetComponent<Toggle>();
@@ -141,9 +141,9 @@ namespace UnityEngine
 		}
 
 		// The active scene objects under no fully faded canvas group, less the UI elements wholly outside the screen.
-		static HashSet<GameObject> shownObjects()
+		static List<GameObject> shownObjects()
 		{
-			var shown = new HashSet<GameObject>();
+			var shown = new List<GameObject>();
 			void walk(GameObject g) {
 				if (!g.activeSelf || g.GetComponent<CanvasGroup>() is CanvasGroup cg && cg.alpha <= 0f) return;
 				if (!(g.transform is RectTransform rt) || onScreen(rt)) shown.Add(g);
