@@ -11,7 +11,7 @@ public class AdListeners
 {
 	/// <summary>
 	/// Written when a rewarded video opens and read when it closes; if close comes without a prior
-	/// open, this list is still null.
+	/// open, this list is still null and nothing is resumed.
 	/// </summary>
 	public static List<int> audioChannelsPaused;
     public static bool isRewardedSuccess = false;
@@ -71,6 +71,7 @@ public class AdListeners
         }
         isRewardedSuccess = false;
 
+        if(audioChannelsPaused != null)
         for(int i=0;i<audioChannelsPaused.Count;i++)
         {
             AudioManager.Instance.playDedicatedClip(audioChannelsPaused[i]);

@@ -207,7 +207,7 @@ public class CharacterSelectPanel : MonoBehaviour,  SecondaryDialog
         reviveChanceText.text = reviveChance;
         reviveNextLevelText.text = nextRevive;
 
-        reviveMeter.value = (float)currChars / (float)totalNeeded;
+        reviveMeter.value = (totalNeeded == 0) ? 1f : (float)currChars / (float)totalNeeded;
 
     }
 }

@@ -137,7 +137,7 @@ public class EventManager : MonoBehaviour
                 break;
             case TouchPhase.Moved:
                 if(isDragLockEnabled) {
-                    SafeSendMessage(dragLockedGameObject, "MtOnDrag");
+                    SafeSendMessage(dragLockedGameObject, "MtOnDrag", touch.deltaPosition);
                 } else if (this.getHandledObj(touch.fingerId) == gameObj)
                 {
                     SafeSendMessage(gameObj, "MtOnDrag", touch.deltaPosition);

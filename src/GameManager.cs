@@ -190,6 +190,8 @@ public class GameManager : MonoBehaviour {
 		// The next stage is spawned only once the notification has finished, about 2.2s in, so
 		// pausing this sequence also holds back the stage change.
 		nextStageNotificationSequence.OnComplete(delegate () {
+			// A round that ended or restarted meanwhile keeps its stage.
+			if (gameStats.gameState != GameState.Idle) return;
 			PowerSkill.Instance.reset();
 			StageManager.Instance.nextStage();
 			gameStats.gameState = GameState.Playing;
@@ -201,6 +203,7 @@ public class GameManager : MonoBehaviour {
     public void showReviveLabel()
     {
 		revivePanel.gameObject.SetActive(true);
+		revivePanel.alpha = 1f;
 		revivePanel.DOFade(0, 3f);
     }
 	

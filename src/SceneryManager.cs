@@ -41,31 +41,32 @@ public class SceneryManager : MonoBehaviour {
     /// </summary>
     IEnumerator changeSceneryCoroutine()
     {
-        scenery[currentScenery].alpha = 1f;
-        scenery[nextScenery].alpha = 0f;
+        // Each change fades its own pair; currentScenery names the incoming one at once, so a
+        // change started within the fade picks from it.
+        int prevScenery = currentScenery;
+        int newScenery = currentScenery = nextScenery;
 
-        scenery[nextScenery].gameObject.transform.localPosition = new Vector3(0f, 100f, 0f);
+        scenery[prevScenery].alpha = 1f;
+        scenery[newScenery].alpha = 0f;
 
-        scenery[currentScenery].gameObject.SetActive(true);
-        scenery[nextScenery].gameObject.SetActive(true);
+        scenery[newScenery].gameObject.transform.localPosition = new Vector3(0f, 100f, 0f);
+
+        scenery[prevScenery].gameObject.SetActive(true);
+        scenery[newScenery].gameObject.SetActive(true);
 
         yield return null;
 
-        scenery[nextScenery].gameObject.transform.localPosition = Vector3.zero;
+        scenery[newScenery].gameObject.transform.localPosition = Vector3.zero;
 
         yield return null;
 
         float time = 1f;
 
-        // currentScenery is swapped only when the fade-out ends, so another change started within
-        // that second picks from the old index.
-        DOTween.To((x) => { scenery[currentScenery].alpha = x; }, 1f, 0f, time).OnComplete(()=> {
-            scenery[currentScenery].gameObject.SetActive(false);
-
-            currentScenery = nextScenery;
+        DOTween.To((x) => { scenery[prevScenery].alpha = x; }, 1f, 0f, time).OnComplete(()=> {
+            if (prevScenery != currentScenery) scenery[prevScenery].gameObject.SetActive(false);
         });
 
-        DOTween.To((x) => { scenery[nextScenery].alpha = x; }, 0f, 1f, time);
+        DOTween.To((x) => { scenery[newScenery].alpha = x; }, 0f, 1f, time);
     }
 
     public void changeScenery()

@@ -64,6 +64,7 @@ public struct Pattern
     public override string ToString()
     {
         string str = string.Empty;
+        if (this.rowList == null) return str;
 
         for (int i = 0; i < rowList.Count; i++)
         {

@@ -641,7 +641,7 @@ public class StageManager_Test : MonoBehaviour
             }
         }
         // CSV columns: push index, input row, final row, and the decision trail.
-        outputCsv.Add($"{tempPushCounter.ToString()}, {attemptedPushString}, {statement}, {statementString}");
+        outputCsv.Add($"{tempPushCounter.ToString()}, {attemptedPushString}, {statement.Replace(", ", " | ")}, {statementString}");
         // Rows with both a bomb and a chest or white go to both special dictionaries.
         if (emptyFinder && bombFinder) {
             bombAndLaneSpecialRow.Add(tempRowCounter, statement);

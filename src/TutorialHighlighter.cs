@@ -58,6 +58,11 @@ public class TutorialHighlighter : MonoBehaviour
         OnEnable();
     }
 
+    private void OnDestroy()
+    {
+        if (seq != null) seq.Kill();
+    }
+
     void Update()
     {
 

@@ -115,6 +115,12 @@ public class JobTestsA : GameTest
 			Assert.Equal(GameState.Playing, gm.gameStats.gameState);
 			Assert.Equal(50, gm.playerObject.accumulatedKillCount);
 			Assert.InRange(rowSpeed(), speed * 1.07f, speed * 1.13f);
+
+			// A restart during the next notification starts the new round at stage 1.
+			waitFor(() => gm.gameStats.gameState == GameState.Idle, 90f);
+			run("click Restart", "click Yes", "wait 2.5");
+			Assert.Equal(0, sm.stageId);
+			Assert.Equal("Stage 1", gm.stageLabel.text);
 		} finally {
 			ButtonDebug.isAutoPlay = false;
 		}
