@@ -106,7 +106,7 @@ public class ResurrectionAngel : MonoBehaviour
         });
 
         // Callers are notified at 4.65s, as the angel and glow finish fading, while the white
-        // flash from line 59 is still fading until 7.3s.
+        // flash is still fading until 7.3s.
         seq.InsertCallback(4.40f + offsetTime, () =>
         {
             if (onComplete != null)

@@ -397,7 +397,7 @@ public static class SceneBuilder
 	}
 
 	/// <summary>
-	/// The row-generation check (J22): StageManager_Test writes its results under
+	/// The row-generation check: StageManager_Test writes its results under
 	/// Application.dataPath/debuglogs when it starts.
 	/// </summary>
 	public static GameObject buildStageTest()
