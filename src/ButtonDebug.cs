@@ -102,7 +102,7 @@ public class ButtonDebug : MonoBehaviour
 
     /// <summary>
     /// Only rows that contain both a bomb and a WHITE or UNDEF cell are logged. A row is marked
-    /// Error when a bomb's own column, or its plain color, also appears as WHITE or UNDEF.
+    /// Error when a bomb's own column is WHITE or UNDEF, or its plain color is also in the row.
     /// </summary>
     public void doTest()
     {

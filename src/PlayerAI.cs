@@ -128,8 +128,6 @@ public class PlayerAI : MonoBehaviour
 
 	private void getNewYPosToExecuteAction()
 	{
-		float monBaseY = playerObject.characterRed.transform.position.y + 1.9f;
-
 		yPosToExecuteAction = -1.2f;
 
 		// debug

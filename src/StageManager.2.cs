@@ -250,13 +250,12 @@ public class StageManager : MonoBehaviour
 
         // stageParams has one entry, so index 0 is the only valid value here.
         var spawnRateParam = 0;
-        var stageIdForCalc = stageId;
         var MAX_ENEMY_SPEED_M = 1.6f;
 
         emitRate = stageParams[spawnRateParam].spawnRate;
         // Speed grows 10% per stage from the base and stops at 1.6 times. Example: stageId 3 gives
-        // 0.65 * 1.3 = 0.845, and stageId 6 and above give 0.65 * 1.6 = 1.04.
-        enemyMoveSpeed = stageParams[spawnRateParam].enemySpeed * Mathf.Min(1f + stageIdForCalc * 0.1f, MAX_ENEMY_SPEED_M);
+        // 3 * 1.3 = 3.9, and stageId 6 and above give 3 * 1.6 = 4.8.
+        enemyMoveSpeed = stageParams[spawnRateParam].enemySpeed * Mathf.Min(1f + stageId * 0.1f, MAX_ENEMY_SPEED_M);
         waveEmitRate = 1;
         waveEmitTimer = 0;
         enemyTimeScale = 1.0f;
@@ -266,7 +265,7 @@ public class StageManager : MonoBehaviour
         GameManager.Instance.setEnemyCounterLabel(0);
 
         // stageId counts from 0, while the label counts from 1.
-        GameManager.Instance.stageLabel.text = "Stage " + (stageIdForCalc + 1);
+        GameManager.Instance.stageLabel.text = "Stage " + (stageId + 1);
 
     }
 
@@ -376,31 +375,25 @@ public class StageManager : MonoBehaviour
         // 2
         if (stageId == 2)
         {
-            string __achievement = "ACHIEVEMENT_ID_PLACEHOLDER_1";
-            Social.ReportProgress(__achievement, 100.0, (bool success) =>
+            Social.ReportProgress("ACHIEVEMENT_ID_PLACEHOLDER_1", 100.0, (bool success) =>
             {
-                string _logString = success ? "Achievement Success!" : "Achievement Failed.";
-                Debug.Log(_logString);
+                Debug.Log(success ? "Achievement Success!" : "Achievement Failed.");
             });
         }
         // 5
         if (stageId == 5)
         {
-            string __achievement = "ACHIEVEMENT_ID_PLACEHOLDER_2";
-            Social.ReportProgress(__achievement, 100.0, (bool success) =>
+            Social.ReportProgress("ACHIEVEMENT_ID_PLACEHOLDER_2", 100.0, (bool success) =>
             {
-                string _logString = success ? "Achievement Success!" : "Achievement Failed.";
-                Debug.Log(_logString);
+                Debug.Log(success ? "Achievement Success!" : "Achievement Failed.");
             });
         }
         // 9
         if (stageId == 9)
         {
-            string __achievement = "ACHIEVEMENT_ID_PLACEHOLDER_3";
-            Social.ReportProgress(__achievement, 100.0, (bool success) =>
+            Social.ReportProgress("ACHIEVEMENT_ID_PLACEHOLDER_3", 100.0, (bool success) =>
             {
-                string _logString = success ? "Achievement Success!" : "Achievement Failed.";
-                Debug.Log(_logString);
+                Debug.Log(success ? "Achievement Success!" : "Achievement Failed.");
             });
         }
 
@@ -466,7 +459,7 @@ public class StageManager : MonoBehaviour
                 {
                     if (isEnemyQueueEmpty() && TutorialManager.Instance == null)
                     {
-                        // Clearing the temp trigger makes the check at line 429 depend only on the
+                        // Clearing the temp trigger makes the check above depend only on the
                         // saved completion flag from now on.
                         pdm.tempIsTutorialGamePartTwoTriggered = false;
                         gameManager.createTutorialManager("TutorialFlowPartTwo");
@@ -712,8 +705,7 @@ public class StageManager : MonoBehaviour
             _enemyEntity.initialFormWhite = false;
             _enemyEntity.laneId = laneId;
 
-            var pos = enemyEmitter[laneId];
-            _enemyEntity.transform.position = pos.position;
+            _enemyEntity.transform.position = enemyEmitter[laneId].position;
 
             entityUid++;
         }

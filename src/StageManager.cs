@@ -57,8 +57,7 @@ public struct Pattern
             }
         }
 
-        List<int> result = new List<int>(idDict.Keys);
-        return result;
+        return new List<int>(idDict.Keys);
     }
 
     public override string ToString()

@@ -294,33 +294,33 @@ public class StageManager_Test : MonoBehaviour
                 determineElementsWithinPatternBlueprint(currentChosenPattern);
             }
             else if (chance == 0 || chance == 3 || chance == 8) {
-                // Defaults are 3..10 layers over ids 0..3. Only isSecondRow 0 keeps them.
-                var minLayers = Random.Range(3, 11);
-                var rows = 4;
-                var isSecondRow = Random.Range(0, 10);
+                // Defaults are 3..10 layers over ids 0..3. Only tier 0 keeps them.
+                var layerCount = Random.Range(3, 11);
+                var idCount = 4;
+                var tier = Random.Range(0, 10);
                 // Roll 9 gives 4..8 layers over ids 0..2 or 0..3. Rolls 2..8 give 4..6 layers over
                 // ids 0..2. Roll 1 gives 2..3 layers over ids 0..1, which means one colour plus
                 // empty.
-                if (isSecondRow == 9) {
-                    minLayers = Random.Range(4, 9);
-                    rows = Random.Range(2, 4) + 1;
+                if (tier == 9) {
+                    layerCount = Random.Range(4, 9);
+                    idCount = Random.Range(2, 4) + 1;
                 }
-                else if (isSecondRow >= 2 && isSecondRow <= 8) {
-                    minLayers = Random.Range(4, 7);
-                    rows = Random.Range(2, 3) + 1;
+                else if (tier >= 2 && tier <= 8) {
+                    layerCount = Random.Range(4, 7);
+                    idCount = Random.Range(2, 3) + 1;
                 }
-                else if (isSecondRow == 1) {
-                    minLayers = Random.Range(2, 4);
-                    rows = 2;
+                else if (tier == 1) {
+                    layerCount = Random.Range(2, 4);
+                    idCount = 2;
                 }
 
                 currentPatternIndex = 0;
                 isInPatternWeavingMode = true;
                 currentChosenPattern = new Pattern(1000);
-                for (int i = 0; i < minLayers; i++) {
+                for (int i = 0; i < layerCount; i++) {
                     // Id 0 maps to empty, so a random row can be all empty, and pushEnemyRow still
                     // logs it.
-                    currentChosenPattern.addRow(Random.Range(0, rows), Random.Range(0, rows), Random.Range(0, rows));
+                    currentChosenPattern.addRow(Random.Range(0, idCount), Random.Range(0, idCount), Random.Range(0, idCount));
                 }
                 determineElementsWithinPatternBlueprint(currentChosenPattern);
             }
