@@ -100,7 +100,7 @@ public class GamePooler : MonoBehaviour
 		for (int i = 0; i < 20; i++)
 		{
 			// ------
-			newMonsterObject = (GameObject)Instantiate(loadedAssetEnemyRed);
+			newMonsterObject = Instantiate(loadedAssetEnemyRed);
 			newMonsterObject.transform.SetParent(enemyParent);
 			newMonsterObject.transform.position = poolObjInitialPos;
 			// Looked up while the object is still active, because GetComponentInChildren without
@@ -115,7 +115,7 @@ public class GamePooler : MonoBehaviour
 			newMonsterObject.SetActive(false);
 
 			// ------
-			newMonsterObject = (GameObject)Instantiate(loadedAssetEnemyGreen);
+			newMonsterObject = Instantiate(loadedAssetEnemyGreen);
 			newMonsterObject.transform.SetParent(enemyParent);
 			newMonsterObject.transform.position = poolObjInitialPos;
 			newMonsterObjComp = newMonsterObject.GetComponentInChildren<EnemyEntity>();
@@ -125,7 +125,7 @@ public class GamePooler : MonoBehaviour
 			newMonsterObject.SetActive(false);
 
 			// ------
-			newMonsterObject = (GameObject)Instantiate(loadedAssetEnemyBlue);
+			newMonsterObject = Instantiate(loadedAssetEnemyBlue);
 			newMonsterObject.transform.SetParent(enemyParent);
 			newMonsterObject.transform.position = poolObjInitialPos;
 			newMonsterObjComp = newMonsterObject.GetComponentInChildren<EnemyEntity>();
@@ -139,7 +139,7 @@ public class GamePooler : MonoBehaviour
 		for (int i = 0; i < 10; i++)
 		{
 			// ------
-			newMonsterObject = (GameObject)Instantiate(loadedAssetEnemyBombRed);
+			newMonsterObject = Instantiate(loadedAssetEnemyBombRed);
 			newMonsterObject.transform.SetParent(enemyParent);
 			newMonsterObject.transform.position = poolObjInitialPos;
 			newMonsterObjComp = newMonsterObject.GetComponentInChildren<EnemyEntity>();
@@ -149,7 +149,7 @@ public class GamePooler : MonoBehaviour
 			newMonsterObject.SetActive(false);
 
 			// ------
-			newMonsterObject = (GameObject)Instantiate(loadedAssetEnemyBombGreen);
+			newMonsterObject = Instantiate(loadedAssetEnemyBombGreen);
 			newMonsterObject.transform.SetParent(enemyParent);
 			newMonsterObject.transform.position = poolObjInitialPos;
 			newMonsterObjComp = newMonsterObject.GetComponentInChildren<EnemyEntity>();
@@ -159,7 +159,7 @@ public class GamePooler : MonoBehaviour
 			newMonsterObject.SetActive(false);
 
 			// ------
-			newMonsterObject = (GameObject)Instantiate(loadedAssetEnemyBombBlue);
+			newMonsterObject = Instantiate(loadedAssetEnemyBombBlue);
 			newMonsterObject.transform.SetParent(enemyParent);
 			newMonsterObject.transform.position = poolObjInitialPos;
 			newMonsterObjComp = newMonsterObject.GetComponentInChildren<EnemyEntity>();
@@ -169,7 +169,7 @@ public class GamePooler : MonoBehaviour
 			newMonsterObject.SetActive(false);
 
 			// ------
-			newMonsterObject = (GameObject)Instantiate(loadedAssetEnemyUndef);
+			newMonsterObject = Instantiate(loadedAssetEnemyUndef);
 			newMonsterObject.transform.SetParent(enemyParent);
 			newMonsterObject.transform.position = poolObjInitialPos;
 			newMonsterObjComp = newMonsterObject.GetComponentInChildren<EnemyEntity>();
@@ -179,7 +179,7 @@ public class GamePooler : MonoBehaviour
 			newMonsterObject.SetActive(false);
 
 			// ------
-			newMonsterObject = (GameObject)Instantiate(loadedAssetEnemyWhite);
+			newMonsterObject = Instantiate(loadedAssetEnemyWhite);
 			newMonsterObject.transform.SetParent(enemyParent);
 			newMonsterObject.transform.position = poolObjInitialPos;
 			newMonsterObjComp = newMonsterObject.GetComponentInChildren<EnemyEntity>();
@@ -193,7 +193,7 @@ public class GamePooler : MonoBehaviour
 		for (int i = 0; i < 10; i++)
 		{
 			// ------
-			newMonsterObject = (GameObject)Instantiate(loadedAssetFloatyText);
+			newMonsterObject = Instantiate(loadedAssetFloatyText);
 			newMonsterObject.transform.SetParent(enemyParent);
 			newMonsterObject.transform.position = poolObjInitialPos;
 			FloatyText newFloatyTextComp = newMonsterObject.GetComponentInChildren<FloatyText>();

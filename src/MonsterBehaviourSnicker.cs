@@ -14,17 +14,16 @@ public class MonsterBehaviourSnicker : StateMachineBehaviour
 			seq.Kill();
 		}
 
-		GameObject ripper = animator.gameObject;
-		float defY = ripper.transform.localPosition.y;
+		GameObject monsterObj = animator.gameObject;
 
 		seq = DOTween.Sequence();
 
 		// Swings between -8 and 8 degrees on z and ends at 0. The total length is 0.8 seconds.
-		seq.Append(ripper.transform.DOLocalRotate(new Vector3(0, 0, -8), 0.1f));
-		seq.Append(ripper.transform.DOLocalRotate(new Vector3(0, 0, 8), 0.2f));
-		seq.Append(ripper.transform.DOLocalRotate(new Vector3(0, 0, -8), 0.2f));
-		seq.Append(ripper.transform.DOLocalRotate(new Vector3(0, 0, 8), 0.2f));
-		seq.Append(ripper.transform.DOLocalRotate(new Vector3(0, 0, 0), 0.1f));
+		seq.Append(monsterObj.transform.DOLocalRotate(new Vector3(0, 0, -8), 0.1f));
+		seq.Append(monsterObj.transform.DOLocalRotate(new Vector3(0, 0, 8), 0.2f));
+		seq.Append(monsterObj.transform.DOLocalRotate(new Vector3(0, 0, -8), 0.2f));
+		seq.Append(monsterObj.transform.DOLocalRotate(new Vector3(0, 0, 8), 0.2f));
+		seq.Append(monsterObj.transform.DOLocalRotate(new Vector3(0, 0, 0), 0.1f));
 
 		seq.Play ();
 	}

@@ -163,10 +163,10 @@ public class PlayerObject : MonoBehaviour
 		{
 			if (isInputFrozen) return;
 			
-			var enemyRow = stageManager.getFirstEnemyInQueue();
+			var firstEnemy = stageManager.getFirstEnemyInQueue();
 			// With no enemy, or the first one still above y 8.5, the tap only swings and plays
 			// sound; it cannot miss, freeze input or pop anything.
-			if ((enemyRow == null) || ((enemyRow != null) && (enemyRow.transform.position.y > 8.5f)))
+			if ((firstEnemy == null) || ((firstEnemy != null) && (firstEnemy.transform.position.y > 8.5f)))
 			{
 				switch (elem)
 				{
@@ -242,8 +242,8 @@ public class PlayerObject : MonoBehaviour
 				{
 					string achID = "ACHIEVEMENT_ID_COMBO_50";
 					Social.ReportProgress(achID, 100, (bool isSuccess) => {
-						string onComplete = isSuccess ? "Achievement Success!" : "Achievement Failed.";
-						Debug.Log(onComplete);
+						string resultMsg = isSuccess ? "Achievement Success!" : "Achievement Failed.";
+						Debug.Log(resultMsg);
 					});
 						
 				}
@@ -253,8 +253,8 @@ public class PlayerObject : MonoBehaviour
 				{
 					string achID = "ACHIEVEMENT_ID_COMBO_200";
 					Social.ReportProgress(achID, 100, (bool isSuccess) => {
-						string onComplete = isSuccess ? "Achievement Success!" : "Achievement Failed.";
-						Debug.Log(onComplete);
+						string resultMsg = isSuccess ? "Achievement Success!" : "Achievement Failed.";
+						Debug.Log(resultMsg);
 					});
 						
 				}
@@ -263,8 +263,8 @@ public class PlayerObject : MonoBehaviour
 				{
 					string achID = "ACHIEVEMENT_ID_COMBO_500";
 					Social.ReportProgress(achID, 100, (bool isSuccess) => {
-						string onComplete = isSuccess ? "Achievement Success!" : "Achievement Failed.";
-						Debug.Log(onComplete);
+						string resultMsg = isSuccess ? "Achievement Success!" : "Achievement Failed.";
+						Debug.Log(resultMsg);
 					});
 						
 				}
@@ -372,7 +372,6 @@ public class PlayerObject : MonoBehaviour
 		comboCount = 0;
 		gameManager.hideComboLabel();
 		
-		GameState originalGameState = gameManager.gameStats.gameState;
 		// AnimationPause stops Update and OnTap from handling input until onResurrectionComplete
 		// sets Playing again.
 		gameManager.gameStats.gameState = GameState.AnimationPause;
@@ -387,12 +386,12 @@ public class PlayerObject : MonoBehaviour
 		GameElement bombElement = stageManager.getElementBombOpposites(bombElemPressed);
 		EnemyEntity bombEnemyEntity = null;
 		int bombEnemyEntityListIndex = -1;
-		var enemyEntity = stageManager.getFirstEnemyRowInQueue();
-		for (int i = 0; i < enemyEntity.Count; i++)
+		var enemies = stageManager.getFirstEnemyRowInQueue();
+		for (int i = 0; i < enemies.Count; i++)
 		{
-			if (enemyEntity[i].element == bombElement)
+			if (enemies[i].element == bombElement)
 			{
-				bombEnemyEntity = enemyEntity[i];
+				bombEnemyEntity = enemies[i];
 				bombEnemyEntityListIndex = i;
 				break;
 			}
@@ -412,8 +411,8 @@ public class PlayerObject : MonoBehaviour
 		if (bombEnemyEntity != null)
 		{
 			// The bomb lunges to 1.9 units above the heroes.
-			float threshold = GameManager.Instance.playerObject.characterRed.transform.position.y + 1.9f;
-			bombEnemyEntity.transform.DOMoveY(threshold, 0.5f).SetEase(Ease.InExpo);
+			float lungeTargetY = GameManager.Instance.playerObject.characterRed.transform.position.y + 1.9f;
+			bombEnemyEntity.transform.DOMoveY(lungeTargetY, 0.5f).SetEase(Ease.InExpo);
 			AudioManager.playOneShotDelayed(audioBank.bombAttack, 0.1f);
 		}
 		
@@ -448,7 +447,7 @@ public class PlayerObject : MonoBehaviour
 				// Kill the neutralized enemy
 				if (bombEnemyEntity != null) bombEnemyEntity.kill();
 				// The guard skips removal when no bomb enemy was found and the index is still -1.
-				if (bombEnemyEntityListIndex >= 0 && enemyEntity.Count > bombEnemyEntityListIndex) enemyEntity.RemoveAt(bombEnemyEntityListIndex);
+				if (bombEnemyEntityListIndex >= 0 && enemies.Count > bombEnemyEntityListIndex) enemies.RemoveAt(bombEnemyEntityListIndex);
 				
 				yield break;
 			}
@@ -491,8 +490,7 @@ public class PlayerObject : MonoBehaviour
 			float rand = Random.Range(0f, 100f);
 			if (rand <= reviveChance)
 			{
-				var cv = audioBank.critterVictoryEnd;
-				AudioManager.playOneShot(audioBank.critterVictoryEnd[Random.Range(0, cv.Length)]);
+				AudioManager.playOneShot(audioBank.critterVictoryEnd[Random.Range(0, audioBank.critterVictoryEnd.Length)]);
 			
 				// Freeze Input
 				isInputFrozen = true;
@@ -507,8 +505,8 @@ public class PlayerObject : MonoBehaviour
 				// Play Social Achievement
 				string achID = "ACHIEVEMENT_ID_RESURRECTION";
 				GooglePlayGames.PlayGamesPlatform.Instance.IncrementAchievement(achID, 1, (bool isSuccess) => {
-					string onComplete = isSuccess ? "Achievement Success!" : "Achievement Failed.";
-					MojoHelper.Log(onComplete);
+					string resultMsg = isSuccess ? "Achievement Success!" : "Achievement Failed.";
+					MojoHelper.Log(resultMsg);
 				});
 				return;
 			}

@@ -71,7 +71,6 @@ public class PowerSkill : MonoBehaviour
 	/// </summary>
 	public static void Slow(float duration, float modifier = 0.5f)
 	{
-		var sm = StageManager.Instance;
 		PowerSkill.Instance.slowTimer = duration;
 		StageManager.Instance.enemyTimeScale = modifier;
 	}

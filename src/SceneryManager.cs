@@ -81,7 +81,6 @@ public class SceneryManager : MonoBehaviour {
     /// </summary>
     int getRandomScenery()
     {
-        int newScenery = defaultScenery;
         List<int> candidates = new List<int>();
         for(int i = 0; i < scenery.Length; i++)
         {
@@ -91,8 +90,6 @@ public class SceneryManager : MonoBehaviour {
             }
         }
 
-        newScenery = candidates[Random.Range(0, candidates.Count)];
-
-        return newScenery;
+        return candidates[Random.Range(0, candidates.Count)];
     }
 }
