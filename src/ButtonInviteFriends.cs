@@ -38,19 +38,19 @@ public class ButtonInviteFriends : MonoBehaviour {
 		#if UNITY_IPHONE			
 		shareIOS();
 		#elif UNITY_ANDROID
-		bool cache = Prime31.EtceteraAndroid.checkSelfPermission("android.permission.WRITE_EXTERNAL_STORAGE");
-		if (cache) {
+		bool hasPermission = Prime31.EtceteraAndroid.checkSelfPermission("android.permission.WRITE_EXTERNAL_STORAGE");
+		if (hasPermission) {
 			shareAndroid();
 		} else {
-			bool details1 = Prime31.EtceteraAndroid.shouldShowRequestPermissionRationale("android.permission.WRITE_EXTERNAL_STORAGE");
-			if (details1) {
+			bool shouldShowRationale = Prime31.EtceteraAndroid.shouldShowRequestPermissionRationale("android.permission.WRITE_EXTERNAL_STORAGE");
+			if (shouldShowRationale) {
 				Prime31.EtceteraAndroid.requestPermissions(new string[1]{
 					"android.permission.WRITE_EXTERNAL_STORAGE"
 				}, 575758);
 			} else {
-				string details2 = LocalizationManager.Instance.getText("PermPromptHeader");
-				string details3 = LocalizationManager.Instance.getText("PermPromptBody");
-				DialogManager.Instance.showMessageDualButtons(details2, details3, "No", "Sure", onPermissionReminderClicked);
+				string title = LocalizationManager.Instance.getText("PermPromptHeader");
+				string body = LocalizationManager.Instance.getText("PermPromptBody");
+				DialogManager.Instance.showMessageDualButtons(title, body, "No", "Sure", onPermissionReminderClicked);
 			}
 		}
 		#endif
@@ -61,8 +61,8 @@ public class ButtonInviteFriends : MonoBehaviour {
 	}
 
 	private void shareAndroid() {
-		string cache = getImagePath();
-		Prime31.EtceteraAndroid.shareWithNativeShareIntent(getShareText(), Application.productName, "Share!", cache);
+		string imagePath = getImagePath();
+		Prime31.EtceteraAndroid.shareWithNativeShareIntent(getShareText(), Application.productName, "Share!", imagePath);
 
 		string location = (isMainLBFooterButton) ? "Main LB Footer" : "Main LB Entry";
 		Analytics.CustomEvent("Share Success", new System.Collections.Generic.Dictionary<string, object>()
@@ -89,7 +89,7 @@ public class ButtonInviteFriends : MonoBehaviour {
 	#region Native Callback and Dialog Methods
 
 	private void onPermissionRequestEvent(Prime31.EtceteraAndroidManager.PermissionsResult result) {
-		if ((int)result.requestCode == 575758) {
+		if (result.requestCode == 575758) {
 			// create a simple dictionary though because the grantResults[] array has to line up with the permissions[] array
 			var dic = new System.Collections.Generic.Dictionary<string, bool>();
 			for (var i = 0; i < result.permissions.Length; i++)
@@ -105,10 +105,10 @@ public class ButtonInviteFriends : MonoBehaviour {
 				if (dic["android.permission.WRITE_EXTERNAL_STORAGE"]) {
 					shareAndroid();
 				} else {
-					string details1 = LocalizationManager.Instance.getText("ShareFailHeader");
-					string details2 = LocalizationManager.Instance.getText("ShareFailBody");
-					details2 = details2.Replace("<appname>", Application.productName);
-					DialogManager.Instance.showMessage(details1, details2);
+					string header = LocalizationManager.Instance.getText("ShareFailHeader");
+					string body = LocalizationManager.Instance.getText("ShareFailBody");
+					body = body.Replace("<appname>", Application.productName);
+					DialogManager.Instance.showMessage(header, body);
 				}
 			}
 		}

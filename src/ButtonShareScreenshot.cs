@@ -136,9 +136,7 @@ public class ButtonShareScreenshot : MonoBehaviour {
 		showTimedSystemModal();
 		string capturedScoreFilePath = captureAndSaveScreenshot();
 		EtceteraAndroid.shareWithNativeShareIntent(getShareText(), Application.productName, "Share!", capturedScoreFilePath);
-		string eventName = "Share Success";
-		Dictionary<string, object> eventParameters = new Dictionary<string, object>() { { "Location", "Results" } };
-		Analytics.CustomEvent(eventName, eventParameters);
+		Analytics.CustomEvent("Share Success", new Dictionary<string, object>() { { "Location", "Results" } });
 
 	}
 
