@@ -96,8 +96,7 @@ public class AdListeners
         Analytics.CustomEvent("View Rewarded Ad Completed",
             new Dictionary<string, object> { { "lifetimeViews", pm.playerData.trackerLifetimeVidAds } });
 
-        var b = ButtonPostGameViewAd.Instance;
-        b.logOpenedChest();
+        ButtonPostGameViewAd.Instance.logOpenedChest();
 
         pm.savePlayerData();
         MojoHelper.Log("Incentivized video succeeded.");

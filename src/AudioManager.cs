@@ -67,7 +67,7 @@ public class AudioManager : MonoBehaviour {
 	public static void playOneShotDelayed(AudioClip clip, float delay, float cPitch) {
 		// The final true makes the delay ignore Time.timeScale, so the sound still fires while the
 		// game is paused or slowed.
-		Tween shakeTween = DOVirtual.DelayedCall(delay, delegate {
+		DOVirtual.DelayedCall(delay, delegate {
 			playOneShot(clip, cPitch);
 		}, true);
 	}
@@ -110,14 +110,13 @@ public class AudioManager : MonoBehaviour {
 					objectAS = audioListener.gameObject.AddComponent<AudioSource>();
 				}
 
-				float musicVolume = cVolume;
+				float volume = cVolume;
 				// A zero or negative volume becomes 0.1, e.g. cVolume 0 plays at 0.1.
-				if(musicVolume <= 0f) musicVolume = 0.1f;
-				float pitch = cPitch;
+				if(volume <= 0f) volume = 0.1f;
 				
 				objectAS.rolloffMode = AudioRolloffMode.Logarithmic;
-				objectAS.pitch = pitch;
-				objectAS.PlayOneShot(clip, musicVolume);
+				objectAS.pitch = cPitch;
+				objectAS.PlayOneShot(clip, volume);
 	
 				return objectAS;
 			}

@@ -32,7 +32,7 @@ public class MojoHelper : MonoBehaviour {
 			return null;
 		}
 
-		GameObject go = (GameObject)Instantiate(prefab);
+		GameObject go = Instantiate(prefab);
 		go.transform.SetParent(parent);
 		go.transform.localPosition = prefab.transform.localPosition;
 		go.transform.localScale = prefab.transform.localScale;

@@ -40,8 +40,7 @@ public class TutorialFlow : MonoBehaviour {
 
     private TutorialStep getTutorialStep(int step) {
         if (step <= tutorialSteps.Length && (step - 1) >= 0) {
-            TutorialStep result = tutorialSteps[step - 1];
-            return result;
+            return tutorialSteps[step - 1];
         }
         return null;
     }

@@ -40,8 +40,6 @@ public class TutorialStepSeq04 : TutorialStepSequence
   {
     stageManager.enemyTimeScale = 1;    
     
-    // This local value is unused; setPatternData receives a fresh pattern for the same step.
-    Pattern pattern = tutorialManager.getTutorialWavePattern(4);
     stageManager.setPatternData(tutorialManager.getTutorialWavePattern(4), tutorialManager.getTutorialWavePatternElements(4));
     stageManager.onEmit();
 

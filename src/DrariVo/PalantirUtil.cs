@@ -22,22 +22,19 @@ namespace DrariVo
             // Each of these calls goes through the native Java class, so they work only on an
             // Android device.
             AndroidJavaClass ajc = new AndroidJavaClass("com.drarivo.palantir.Palantir");
-            bool result = ajc.CallStatic<bool>("isAppPackageFound", appBundleId);
-            return result;
+            return ajc.CallStatic<bool>("isAppPackageFound", appBundleId);
         }
 
         public static string getExternalStoragePath()
         {
             AndroidJavaClass ajc = new AndroidJavaClass("com.drarivo.palantir.Palantir");
-            string result = ajc.CallStatic<string>("getExternalStoragePath");
-            return result;
+            return ajc.CallStatic<string>("getExternalStoragePath");
         }
 
         public static string getInternalStoragePath()
         {
             AndroidJavaClass ajc = new AndroidJavaClass("com.drarivo.palantir.Palantir");
-            string result = ajc.CallStatic<string>("getInternalStoragePath");
-            return result;
+            return ajc.CallStatic<string>("getInternalStoragePath");
         }
 
         /// <summary>
