@@ -118,6 +118,6 @@ public class GamePausePopupPanel : PopupPanel {
 		if (GameManager.Instance.gameStats != null) {
 			GameManager.Instance.gameStats.gameState = originalState;
 		}
-        GameManager.Instance.onPauseGameFromPausePopup(!true);
+        GameManager.Instance.onPauseGameFromPausePopup(false);
 	}
 }
